@@ -1,0 +1,22 @@
+using UnityEngine;
+using DarkTonic.MasterAudio;
+using I2.Loc;
+using static BaseEnemy;
+
+public class GoblinWarrior3 : BaseEnemy
+{
+    public override void SetUp()
+    {
+        resistancePhysical = 0f;
+        resistanceFire = 0f;
+        resistanceChaos = 0f;
+        resistanceEarth = 0f;
+        resistanceWater = 0f;
+
+        fancyName = LocalizationManager.GetTranslation("Enemy/Goblin Assassin");
+        raceType = RaceType.GOBLIN;
+
+        additionalDropsPercentage = 50;
+        additionalDrops.Add(10006, 100);
+    }
+}

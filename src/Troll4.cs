@@ -1,0 +1,20 @@
+using I2.Loc;
+using UnityEngine;
+
+public class Troll4 : BaseEnemy
+{
+    public override void SetUp()
+    {
+
+        resistancePhysical = 0;
+        resistanceFire = 0;
+        resistanceChaos = 0;
+        resistanceEarth = 0;
+        resistanceWater = 0;
+        fancyName = LocalizationManager.GetTranslation("Enemy/Scream Troll");
+        raceType = RaceType.TROLL;
+        additionalDropsPercentage = 40;
+        additionalDrops.Add(10007, 100);
+    }
+
+}
