@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using DG.Tweening.Core;
 using I2.Loc;
-using Michsky.UI.ModernUIPack;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Analytics;

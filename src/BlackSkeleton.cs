@@ -1,5 +1,4 @@
 using UnityEngine;
-using DarkTonic.MasterAudio;
 using static BaseEnemy;
 using I2.Loc;
 

@@ -36,7 +36,7 @@ public class CharacterSheetDropzone : MonoBehaviour, IDropHandler
 
 		int playerLevel = 0;
 
-		if (playerPosition == CharacterSheetManager.PlayerPosition.Left)
+		if (playerPosition == CharacterSheetManager.PlayerPosition.LEFT)
 			playerLevel = gameManager.leftPlayerManager.stat.level;
 		else
 			playerLevel = gameManager.rightPlayerManager.stat.level;

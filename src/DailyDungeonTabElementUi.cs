@@ -10,7 +10,6 @@ using System.Collections;
 using DG.Tweening;
 using I2.Loc;
 using TMPro;
-using Ui;
 using UnityEngine;
 using UnityEngine.UI;
 using Button = UnityEngine.UI.Button;

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using DarkTonic.MasterAudio;
 using I2.Loc;
 using UnityEngine.Analytics;
 using System.Linq;
-using Lowscope.Saving;
 
 public class Door : MonoBehaviour
 {

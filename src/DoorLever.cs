@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using CodeStage.AntiCheat.ObscuredTypes;
 using I2.Loc;
-using Lowscope.Saving;
 using System.Linq;
 
 public class DoorLever : MonoBehaviour

@@ -1,5 +1,3 @@
-using Opsive.UltimateCharacterController.Character.AbilityData;
-using Opsive.UltimateCharacterController.Game;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

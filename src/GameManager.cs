@@ -2619,8 +2619,8 @@ public class GameManager : MonoBehaviour {
     }
 
     public void NotePickedUp (int id) {
-        if (!foundNotes.Contains(id)) {
-            foundNotes.Insert(0, id);
+        if (!pickedUpNotes.Contains(id)) {
+            pickedUpNotes.Insert(0, id);
         }
     }
 
@@ -3143,7 +3143,7 @@ public class GameManager : MonoBehaviour {
     }
 
     public void UpdateAvatars () {
-        if (leftPlayerManager.stat.sex == Stat.Sex.MALE) {
+        if (leftPlayerManager.stat.sex == Stat.Sex.Male) {
             hero1AvatarImage.sprite = avatarSpriteArrayMale[leftPlayerManager.stat.avatarIndex];
             hero1AvatarImageAbility.sprite = avatarSpriteArrayMale[leftPlayerManager.stat.avatarIndex];
         }
@@ -3152,7 +3152,7 @@ public class GameManager : MonoBehaviour {
             hero1AvatarImageAbility.sprite = avatarSpriteArrayFemale[leftPlayerManager.stat.avatarIndex];
         }
 
-        if (rightPlayerManager.stat.sex == Stat.Sex.MALE) {
+        if (rightPlayerManager.stat.sex == Stat.Sex.Male) {
             hero2AvatarImage.sprite = avatarSpriteArrayMale[rightPlayerManager.stat.avatarIndex];
             hero2AvatarImageAbility.sprite = avatarSpriteArrayMale[rightPlayerManager.stat.avatarIndex];
         }

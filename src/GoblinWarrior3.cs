@@ -1,5 +1,4 @@
 using UnityEngine;
-using DarkTonic.MasterAudio;
 using I2.Loc;
 using static BaseEnemy;
 

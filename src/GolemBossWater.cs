@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using DarkTonic.MasterAudio;
 using DG.Tweening;
 using I2.Loc;
-using Lowscope.Tools;
 
 public class GolemBossWater : BaseEnemy
 {

@@ -11,6 +11,8 @@ using DG.Tweening;
 
 public class GridMovement : MonoBehaviour
 {
+    public enum DirectionToFace { SOUTH, WEST, NORTH, EAST }
+
     static GridMovement instance;
     [SerializeField] int Facing = 2;
 

@@ -1,4 +1,3 @@
-using Opsive.UltimateCharacterController.Game;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,3 @@
-using DarkArtsStudios.SimpleAI;
-using Opsive.UltimateCharacterController.Character.AbilityData;
-using Opsive.UltimateCharacterController.Game;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

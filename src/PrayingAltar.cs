@@ -148,9 +148,9 @@ public class PrayingAltar : MonoBehaviour
                 return false;
             }
 
-            // Only rarer items give a boost, so the rarity tables below never receive NORMAL or
+            // Only rarer items give a boost, so the rarity tables below never receive POOR or
             // COMMON through this path.
-            if (droppedItem.rarity == Item.Rarity.NORMAL || droppedItem.rarity == Item.Rarity.COMMON)
+            if (droppedItem.rarity == Item.Rarity.POOR || droppedItem.rarity == Item.Rarity.COMMON)
             {
                 FloatingTextManager.instance.ShowText(LocalizationManager.GetTranslation("Dynamic/The statue refuses to give anything."), 4f);
                 return false;

@@ -1,4 +1,3 @@
-using Opsive.UltimateCharacterController.Game;
 using System;
 using UnityEngine;
 

@@ -33,6 +33,7 @@ public static class SaveManager
 		saveFile.foundArtifacts = gameManager.artifactManager.foundArtifacts;
 		saveFile.npcDataBlacksmith = gameManager.npcBlacksmith.npcData;
 		saveFile.npcGuardAtLevel3 = gameManager.npcGuardAtLevel3.npcData;
+		saveFile.npcGuardAtLevel1 = gameManager.npcGuardAtLevel1.npcData;
 		saveFile.npcGuardAtLevel9 = gameManager.npcGuardAtLevel9.npcData;
 		saveFile.luckyChestVendor = gameManager.luckyChestVendor.npcData;
 
