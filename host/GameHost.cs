@@ -30,9 +30,23 @@ public static class GameHost
     public static void Start()
     {
         EngineLoop.Reset();
-        EngineLoop.SceneSetup = SceneSetup.Make;
+        sceneContent.Clear();
+        EngineLoop.SceneSetup = MakeScene;
         UnityEngine.SceneManagement.SceneManager.LoadScene("mainMenu");
         EngineLoop.RunFrames(2);
+    }
+
+    // A level's own content, as its scene file would hold it: the `new` and `set` lines given by
+    // `onload SCENE ...`, placed each time SCENE loads, before its objects wake and the game's
+    // scene-loaded handlers run.
+    static readonly Dictionary<string, List<string[]>> sceneContent = new Dictionary<string, List<string[]>>();
+
+    static void MakeScene(string scene)
+    {
+        SceneSetup.Make(scene);
+        if (sceneContent.TryGetValue(scene, out List<string[]> lines))
+            foreach (string[] words in lines)
+                Execute(words[0], words.Skip(1).ToArray());
     }
 
     public static void Run(string line)
@@ -42,6 +56,9 @@ public static class GameHost
             return;
         try
         {
+            // As in a scene file, placed objects get their inspector values before their Awake runs.
+            if (words[0] != "new" && words[0] != "set")
+                EngineLoop.EndPlacing();
             Execute(words[0], words.Skip(1).ToArray());
         }
         catch (Exception e)
@@ -63,7 +80,7 @@ public static class GameHost
             case "wait": EngineLoop.RunSeconds(Float(a[0])); break;
             case "frames": EngineLoop.RunFrames(int.Parse(a[0])); break;
             case "click": Click(Find(a[0])); break;
-            case "drag": Drag(Find(a[0]), Find(a[1])); break;
+            case "drag": Drag(Find(a[0]), Find(a[a.Length - 1]), a.Skip(1).Take(a.Length - 2).Select(Find).ToArray()); break;
             case "key":
                 KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), a[0], true);
                 Input.SetKey(key, true);
@@ -97,6 +114,10 @@ public static class GameHost
                         Console.WriteLine(Path(go) + ": " + t);
                 }
                 break;
+            case "onload":
+                if (!sceneContent.ContainsKey(a[0])) sceneContent[a[0]] = new List<string[]>();
+                sceneContent[a[0]].Add(a.Skip(1).ToArray());
+                break;
             case "quit": EngineLoop.QuitRequested = true; break;
             default: Console.WriteLine("[Host] unknown command " + command); break;
         }
@@ -119,13 +140,23 @@ public static class GameHost
         EventSystem.current.pointerOver.Clear();
     }
 
-    static void Drag(GameObject from, GameObject to)
+    // The pointer passes over each of OVER (such as a UI strip) on its way from FROM to TO.
+    static void Drag(GameObject from, GameObject to, GameObject[] over)
     {
         PointOver(from);
         PointerEventData data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
         foreach (IBeginDragHandler h in from.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(data);
         foreach (IDragHandler h in from.GetComponents<IDragHandler>()) h.OnDrag(data);
         EngineLoop.Step();
+        foreach (GameObject o in over)
+        {
+            PointOver(o);
+            data.position = Input.mousePosition;
+            foreach (IPointerEnterHandler h in o.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(data);
+            foreach (IDragHandler h in from.GetComponents<IDragHandler>()) h.OnDrag(data);
+            foreach (IPointerExitHandler h in o.GetComponents<IPointerExitHandler>()) h.OnPointerExit(data);
+            EngineLoop.Step();
+        }
         PointOver(to);
         data.position = Input.mousePosition;
         foreach (IPointerEnterHandler h in to.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(data);
@@ -152,13 +183,17 @@ public static class GameHost
     {
         foreach (MonoBehaviour b in target.GetComponents<MonoBehaviour>())
         {
-            MethodInfo m = b.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            // As Unity does, a message reaches a private method declared by a base class (such as BaseEnemy.OnMouseDown).
+            MethodInfo m = null;
+            for (Type type = b.GetType(); m == null && type != null; type = type.BaseType)
+                m = type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
             if (m != null && b.enabled) m.Invoke(b, null);
         }
     }
 
     static void New(string[] a)
     {
+        EngineLoop.BeginPlacing();
         Transform parent = null;
         string tag = null;
         int layer = -1;
@@ -188,7 +223,11 @@ public static class GameHost
 
     static bool Matches(Transform t, string[] parts, int i)
     {
-        if (t == null || t.name != parts[i]) return false;
+        // NAME#N is the Nth (from 0) of the siblings named NAME, such as the clones of one prefab.
+        string[] part = parts[i].Split('#');
+        if (t == null || t.name != part[0]) return false;
+        if (part.Length > 1 && (t.parent == null || t.parent.Cast<Transform>().Where(c => c.name == part[0]).ToList().IndexOf(t) != int.Parse(part[1])))
+            return false;
         return i == 0 || Matches(t.parent, parts, i - 1);
     }
 
@@ -221,8 +260,15 @@ public static class GameHost
 
     static void Call(object target, string method, string[] args)
     {
-        MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
-            .First(x => x.Name == method && x.GetParameters().Count(p => !p.IsOptional) <= args.Length && x.GetParameters().Length >= args.Length);
+        // A base class's private methods (such as BaseEnemy.PerformAttack) are listed only by the type that declares them.
+        MethodInfo m = null;
+        for (Type type = target.GetType(); m == null && type != null; type = type.BaseType)
+        {
+            m = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                .FirstOrDefault(x => x.Name == method && x.GetParameters().Count(p => !p.IsOptional) <= args.Length && x.GetParameters().Length >= args.Length);
+        }
+        if (m == null)
+            throw new ArgumentException("no method " + method);
         ParameterInfo[] ps = m.GetParameters();
         object[] values = ps.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
         object result = m.Invoke(target, values);
@@ -234,6 +280,13 @@ public static class GameHost
 
     static void Set(object target, string member, string value)
     {
+        // A dotted MEMBER sets a value inside an inspector reference, such as an enemy's data asset.
+        int dot = member.LastIndexOf('.');
+        if (dot > 0)
+        {
+            target = Get(target, member.Substring(0, dot));
+            member = member.Substring(dot + 1);
+        }
         FieldInfo f = Field(target.GetType(), member);
         if (f != null) { f.SetValue(target, Convert(value, f.FieldType)); return; }
         PropertyInfo p = target.GetType().GetProperty(member);

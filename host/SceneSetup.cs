@@ -36,16 +36,62 @@ public static class SceneSetup
         if (scene == "mainMenu")
         {
             Root("Main Camera", h, typeof(Camera)).tag = "MainCamera";
-            Root("MainMenuManager", h, typeof(MainMenuManager));
+            MainMenuManager menu = Root("MainMenuManager", h, typeof(MainMenuManager)).GetComponent<MainMenuManager>();
+            // The rating row: each star knows its amount (inspector values).
+            RateStar[] stars = { menu.star1, menu.star2, menu.star3, menu.star4, menu.star5 };
+            for (int i = 0; i < stars.Length; i++)
+            {
+                stars[i].starAmount = i + 1;
+            }
             Root("GooglePlayManager", h, typeof(GooglePlayManager));
         }
         else
         {
-            GameObject player = Root("PlayerPrefab", h, typeof(GridMovement), typeof(FPSDisplay));
+            GameObject player = Root("PlayerPrefab", h, typeof(GridMovement), typeof(FPSDisplay), typeof(BoxCollider));
+            // The party's body: traps and projectiles know it by its tag; layer 9 is the player's.
+            player.tag = "Player";
+            player.layer = 9;
             EngineLoop.CreateSceneObject("LeftPlayer", player.transform, typeof(LeftPlayer));
             EngineLoop.CreateSceneObject("RightPlayer", player.transform, typeof(RightPlayer));
             EngineLoop.CreateSceneObject("Main Camera", player.transform, typeof(Camera)).tag = "MainCamera";
-            Root("GameManager", h, typeof(GameManager));
+            // The party's four trigger boxes that count enemies on the next tile (layer 2, Ignore Raycast).
+            foreach (EnemyCollisionCheck.Direction side in Enum.GetValues(typeof(EnemyCollisionCheck.Direction)))
+            {
+                GameObject box = EngineLoop.CreateSceneObject("EnemyCheck" + side, player.transform, typeof(BoxCollider), typeof(EnemyCollisionCheck));
+                box.layer = 2;
+                box.GetComponent<EnemyCollisionCheck>().direction = side;
+                Vector3 along = side == EnemyCollisionCheck.Direction.Front ? Vector3.forward : side == EnemyCollisionCheck.Direction.Back ? Vector3.back
+                    : side == EnemyCollisionCheck.Direction.Left ? Vector3.left : Vector3.right;
+                BoxCollider collider = box.GetComponent<BoxCollider>();
+                collider.isTrigger = true;
+                collider.center = along * 4f;
+                collider.size = new Vector3(along.x != 0 ? 5f : 3f, 2f, along.z != 0 ? 5f : 3f);
+            }
+            GameManager gameManager = Root("GameManager", h, typeof(GameManager)).GetComponent<GameManager>();
+            // Enemies see the party (layer 9) unless a wall (Default layer) is in between.
+            gameManager.playerAndWallLayerMask = (1 << 0) | (1 << 9);
+            // The GameManager's inspector list of level map sprites, each named after its scene.
+            foreach (Level level in new LevelManager(null, null).levels)
+            {
+                gameManager.levelMapSprites.Add(new Sprite { name = level.id });
+            }
+            // The daily dungeons' enemy prefabs (an inspector list): a skeleton.
+            GameObject skeleton = (GameObject)Resources.Load("DailyDungeonSkeleton");
+            if (skeleton.GetComponents<BaseEnemy>().Length == 0)
+            {
+                skeleton.AddComponent<BlackSkeleton>();
+                skeleton.AddComponent<UnityEngine.AI.NavMeshAgent>();
+                skeleton.AddComponent<BoxCollider>();
+                skeleton.tag = "enemy";
+            }
+            gameManager.enemiesForDailyDungeon.Add(skeleton);
+            // The HUD compass: a tap shows the map of the level.
+            Root("Compass", h, typeof(CompassUi));
+            // The journal's artifact images: a tap shows the artifact's description (inspector ids).
+            for (int i = 1; i <= 3; i++)
+            {
+                Root("ArtifactId" + i, h, typeof(Image), typeof(Button), typeof(ArtifactImage)).GetComponent<ArtifactImage>().artifactId = i;
+            }
             Root("Canvas", h, typeof(Canvas), typeof(GuiManager));
             foreach (Type manager in new[] { typeof(ConsumableBuffManager), typeof(DailyDungeonManagerUi), typeof(DamageTextManager),
                 typeof(FloatingTextManager), typeof(IAPManager), typeof(LocalNotificationManager), typeof(MagicForgeManager),
@@ -53,9 +99,95 @@ public static class SceneSetup
             {
                 Root(manager.Name, h, manager);
             }
+            // The magic forge's six input slots (an inspector list).
+            MagicForgeManager forge = h.Find("MagicForgeManager").GetComponent<MagicForgeManager>();
+            for (int i = 1; i <= 6; i++)
+            {
+                forge.forgeInputs.Add(Root("ForgeInput" + i, h, typeof(ForgeInput)).GetComponent<ForgeInput>());
+            }
+            // The storage chest slot prefab (kept under an inactive root, as a prefab never wakes): the slot holds
+            // its drop zone, its "Image" child the dragged item.
+            GameObject prefabs = Root("Prefabs", h);
+            prefabs.SetActive(false);
+            GameObject storageSlot = EngineLoop.CreateSceneObject("StorageChestElement", prefabs.transform);
+            StorageChestElement element = storageSlot.AddComponent<StorageChestElement>();
+            element.storageChestDropzone = storageSlot.AddComponent<StorageChestDropzone>();
+            element.rectTransform = storageSlot.GetComponent<RectTransform>();
+            element.image = EngineLoop.CreateSceneObject("Image", storageSlot.transform, typeof(Image)).GetComponent<Image>();
+            element.itemDraggable = element.image.gameObject.AddComponent<ItemDraggable>();
+            element.rarityColorImage = EngineLoop.CreateSceneObject("RarityColor", storageSlot.transform, typeof(Image)).GetComponent<Image>();
+            element.piecesGo = EngineLoop.CreateSceneObject("Pieces", storageSlot.transform);
+            element.piecesText = EngineLoop.CreateSceneObject("PiecesText", element.piecesGo.transform, typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
+            h.Find("StorageChestManager").GetComponent<StorageChestManager>().storageChestElementPrefab = storageSlot;
+            // The storage chest's four page buttons (inspector list and onClick).
+            for (int i = 1; i <= 4; i++)
+            {
+                StoragePageButton page = Root("StoragePageButton" + i, h, typeof(Button), typeof(StoragePageButton)).GetComponent<StoragePageButton>();
+                page.pageNr = i;
+                page.button = page.GetComponent<Button>();
+                page.button.onClick.AddListener(page.Click);
+                h.Find("Canvas").GetComponent<GuiManager>().storagePageButtons.Add(page);
+            }
+            // The loot bag prefab has a collider to be tapped.
+            GameObject drop = (GameObject)Resources.Load("DropPrefab");
+            if (drop.GetComponents<Collider>().Length == 0)
+            {
+                drop.AddComponent<BoxCollider>();
+            }
             foreach (string button in HudButtons)
             {
                 Root(button, h, typeof(Button), typeof(UiButtons));
+            }
+            // The melee swing effect of each hero (a renderer each).
+            Root("Arc_180Left", h, typeof(Renderer), typeof(BasicMeleeAttackEffect));
+            Root("Arc_180Right", h, typeof(Renderer), typeof(BasicMeleeAttackEffect));
+            // The screen area over the world: an item dragged over it is used on the world object where it is dropped.
+            Root("InventoryUseAtWorldDropzone", h, typeof(Image), typeof(InventoryUseAtWorldDropzone));
+            // The backpack's trash can: an item dropped on it is destroyed.
+            Root("InventoryTrash", h, typeof(Image), typeof(AudioSource), typeof(InventoryTrashDropzone));
+            // The skill bar: each slot's button knows its slot and hero (inspector values).
+            for (int i = 1; i <= 8; i++)
+            {
+                foreach (string side in new[] { "Left", "Right" })
+                {
+                    AttackButton slot = Root("AttackButtonSlot" + i + side, h, typeof(AttackButton)).GetComponent<AttackButton>();
+                    slot.slotPosition = i;
+                    slot.playerPosition = side.ToLower();
+                }
+            }
+            // The quick consumable buttons: each knows its hero, and its onClick uses the item (inspector values).
+            foreach (string side in new[] { "Left", "Right" })
+            {
+                GameObject consumable = Root("ConsumableButton" + side, h, typeof(Button), typeof(ConsumableButton));
+                consumable.GetComponent<ConsumableButton>().playerPosition = side.ToLower();
+                consumable.GetComponent<Button>().onClick.AddListener(consumable.GetComponent<ConsumableButton>().Use);
+            }
+            // The character sheets: each gear slot's drop zone knows its slot, hero and item type (inspector values).
+            string[] slotNames = { "ShieldSlot", "WeaponSlot", "HatSlot", "ArmorSlot", "BootsSlot", "Ring1Slot", "Ring2Slot",
+                "Necklace1Slot", "Necklace2Slot", "ConsumableSlot", "CloakSlot", "BeltSlot", "GlovesSlot", "BracersSlot" };
+            Item.ItemType[] slotTypes = { Item.ItemType.SHIELD, Item.ItemType.WEAPON, Item.ItemType.HAT, Item.ItemType.ARMOR,
+                Item.ItemType.BOOTS, Item.ItemType.RING, Item.ItemType.RING, Item.ItemType.NECKLACE, Item.ItemType.NECKLACE,
+                Item.ItemType.CONSUMABLE, Item.ItemType.CLOAK, Item.ItemType.BELT, Item.ItemType.GLOVES, Item.ItemType.BRACERS };
+            foreach (CharacterSheetManager.PlayerPosition hero in new[] { CharacterSheetManager.PlayerPosition.LEFT, CharacterSheetManager.PlayerPosition.RIGHT })
+            {
+                GameObject sheet = Root(hero == CharacterSheetManager.PlayerPosition.LEFT ? "LeftSheet" : "RightSheet", h);
+                for (int i = 0; i < slotNames.Length; i++)
+                {
+                    CharacterSheetDropzone dropzone = EngineLoop.CreateSceneObject(slotNames[i], sheet.transform, typeof(Image), typeof(CharacterSheetDropzone)).GetComponent<CharacterSheetDropzone>();
+                    dropzone.slotId = (CharacterSheetManager.SlotId)i;
+                    dropzone.playerPosition = hero;
+                    dropzone.allowedItemType = slotTypes[i];
+                }
+            }
+            // The backpack's page tabs (GuiManager.inventoryPageButtons), each with its page and onClick.
+            GuiManager guiManager = h.Find("Canvas").GetComponent<GuiManager>();
+            for (int page = 1; page <= 4; page++)
+            {
+                InventoryPageButton tab = Root("InventoryPageButton" + page, h, typeof(Button), typeof(InventoryPageButton)).GetComponent<InventoryPageButton>();
+                tab.pageNr = page;
+                tab.button = tab.GetComponent<Button>();
+                tab.button.onClick.AddListener(tab.Click);
+                guiManager.inventoryPageButtons.Add(tab);
             }
         }
         foreach (Transform root in holder.transform.Cast<Transform>().ToArray())

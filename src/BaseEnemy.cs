@@ -1273,6 +1273,10 @@ public abstract class BaseEnemy : MonoBehaviour
                 skill = new Poisoned();
                 skill.damageAmountPercentage = statusEffectPoisionDamageAmountPercentage;
             }
+            else if (str2 == "Silence")
+            {
+                skill = new Silence();
+            }
 
             // apply skill to player
             if (selectedPlayerString == "left")

@@ -220,6 +220,11 @@ public abstract class BasePlayerManager : MonoBehaviour
                 AddMana(GetManaRegenPerSecond());
             }
             yield return new WaitForSeconds(this.stat.manaRegenTickSeconds);
+            // A dead hero's regeneration ends; Resurrect and Respawn start a new one.
+            if (IsDead())
+            {
+                yield break;
+            }
         }
     }
 

@@ -65,11 +65,11 @@ public class CharacterSheetDropzone : MonoBehaviour, IDropHandler
 				if (item == null)
 				{
 					characterSheetManager.AddItemAtSlot(slotId, inventoryDragElement.item, playerPosition);
-					inventoryManager.RemoveItemAtSlot(draggedFromInventorySlotId);
+					inventoryManager.RemoveItemAtSlot(draggedFromInventorySlotId, 1);
 				}
 				else // exchange of items with the inventory
 				{
-					inventoryManager.RemoveItemAtSlot(draggedFromInventorySlotId);
+					inventoryManager.RemoveItemAtSlot(draggedFromInventorySlotId, 1);
 
 					if (item.IsStackable())
 					{

@@ -86,8 +86,8 @@ public class ClickAltar : MonoBehaviour
             GameManager.instance.rightPlayerManager.activeStatusEffects.Add(rightHandManaRegenStatusEffect);
             rightHandManaRegenStatusEffect.SetToPlayer(GameManager.instance.rightPlayerManager);
 
-            FloatingTextManager.instance.ShowText(string.Format(I2.Loc.LocalizationManager.GetTranslation("Dynamic/You got x mana regeneration."), 100), 2.5f);
-            GameManager.instance.AddChatLine(string.Format(I2.Loc.LocalizationManager.GetTranslation("Dynamic/You got x mana regeneration."), 100));
+            FloatingTextManager.instance.ShowText(string.Format(I2.Loc.LocalizationManager.GetTranslation("Dynamic/You got x mana regeneration."), givesAmount), 2.5f);
+            GameManager.instance.AddChatLine(string.Format(I2.Loc.LocalizationManager.GetTranslation("Dynamic/You got x mana regeneration."), givesAmount));
         }
 
         // This line is reached for any statusEffectToGive value, so a value other than ManaRegen

@@ -92,11 +92,11 @@ public class ConsumableButton : MonoBehaviour
         {
             if (playerPosition == "left")
             {
-                gameManager.leftPlayerManager.AddMana((gameManager.leftPlayerManager.stat.maxHealthPoints) * item.specialAbilityValue);
+                gameManager.leftPlayerManager.AddMana((gameManager.leftPlayerManager.stat.maxManaPoints) * item.specialAbilityValue);
             }
             else
             {
-                gameManager.rightPlayerManager.AddMana((gameManager.rightPlayerManager.stat.maxHealthPoints) * item.specialAbilityValue);
+                gameManager.rightPlayerManager.AddMana((gameManager.rightPlayerManager.stat.maxManaPoints) * item.specialAbilityValue);
             }
 
             GameManager.instance.audioManager.DrinkingPotion(playerPosition);

@@ -542,24 +542,13 @@ public class InventoryManager
         {
             itemTo = inventory.itemsDictionary[slotTo];
         }
-        int countFrom = 1;
-        if (inventory.itemsCount.ContainsKey(slotFrom))
-            countFrom = inventory.itemsCount[slotFrom];
-        int countTo = 1;
-        if (inventory.itemsCount.ContainsKey(slotTo))
-            countTo = inventory.itemsCount[slotTo];
-
 
         inventory.itemsDictionary.Remove(slotFrom);
-        inventory.itemsCount.Remove(slotFrom);
         inventory.itemsDictionary.Remove(slotTo);
-        inventory.itemsCount.Remove(slotTo);
         inventory.itemsDictionary[slotTo] = itemFrom;
-        inventory.itemsCount[slotTo] = countFrom;
         if (itemTo != null)
         {
             inventory.itemsDictionary[slotFrom] = itemTo;
-            inventory.itemsCount[slotFrom] = countTo;
         }
 
         UpdateInventory();

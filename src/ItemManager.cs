@@ -159,6 +159,7 @@ public class ItemManager
             // Consumables; the value of ADD_HP and ADD_MANA is a share of the maximum, of the buffs a time in seconds.
             Row(7000, ItemType.CONSUMABLE, "Small Health Potion", 15, Rarity.COMMON, true, Ability.ADD_HP, 0.25f),
             Row(7001, ItemType.CONSUMABLE, "Small Mana Potion", 15, Rarity.COMMON, true, Ability.ADD_MANA, 0.25f),
+            Row(7002, ItemType.CONSUMABLE, "Resurrection Potion", 100, Rarity.RARE, true, Ability.RESURRECT),
             Row(7004, ItemType.CONSUMABLE, "Health Potion", 40, Rarity.UNCOMMON, true, Ability.ADD_HP, 0.5f),
             Row(7005, ItemType.CONSUMABLE, "Mana Potion", 40, Rarity.UNCOMMON, true, Ability.ADD_MANA, 0.5f),
             Row(7006, ItemType.CONSUMABLE, "Large Double Experience Potion", 250, Rarity.RARE, true, Ability.ADD_DOUBLE_XP, 600f),

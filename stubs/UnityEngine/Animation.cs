@@ -49,6 +49,11 @@ namespace UnityEngine
             m_Bools[name] = value;
         }
 
+        public bool GetBool(string name)
+        {
+            return m_Bools.TryGetValue(name, out bool value) && value;
+        }
+
         public void SetTrigger(string name)
         {
             m_Triggers.Add(name);

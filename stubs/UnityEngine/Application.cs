@@ -133,9 +133,19 @@ namespace UnityEngine
             Console.Out.WriteLine("[Error] " + message);
         }
 
+        // The exception and the game's stack frames (the engine's reflection frames left out).
         public static void LogException(Exception exception)
         {
-            Console.Out.WriteLine("[Error] " + exception);
+            StringBuilder text = new StringBuilder("[Error] " + exception.GetType().Name + ": " + exception.Message);
+            foreach (string frame in (exception.StackTrace ?? string.Empty).Split('\n'))
+            {
+                string line = frame.TrimEnd('\r');
+                if (line.Length > 0 && !line.Contains(" System.Reflection.") && !line.Contains("InvokeStub_") && !line.Contains(" UnityEngine.EngineLoop."))
+                {
+                    text.Append('\n').Append(line);
+                }
+            }
+            Console.Out.WriteLine(text.ToString());
         }
 
         // Nothing is drawn.
@@ -155,7 +165,13 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        internal static int s_Level = 5;
+        internal const int DefaultLevel = 5;
+        internal static int s_Level = DefaultLevel;
+
+        public static int GetQualityLevel()
+        {
+            return s_Level;
+        }
 
         public static void SetQualityLevel(int index, bool applyExpensiveChanges)
         {

@@ -77,6 +77,9 @@ namespace UnityEngine
         internal static readonly List<InvokeTimer> invokes = new List<InvokeTimer>();
         internal static string pendingScene;
         static bool s_InFrame;
+        // While a scene loads, Awake and OnEnable wait until all its objects exist, as in Unity.
+        static bool s_Loading;
+        static readonly List<Component> s_Deferred = new List<Component>();
         static MonoBehaviour s_Current;
         static readonly Dictionary<Type, MethodInfo[]> s_Messages = new Dictionary<Type, MethodInfo[]>();
 
@@ -113,6 +116,10 @@ namespace UnityEngine
 
         public static void Step()
         {
+            if (s_Loading)
+            {
+                EndPlacing();
+            }
             s_InFrame = true;
             try
             {
@@ -161,6 +168,8 @@ namespace UnityEngine
             coroutines.Clear();
             invokes.Clear();
             pendingScene = null;
+            s_Deferred.Clear();
+            s_Loading = false;
             QuitRequested = false;
             s_Current = null;
             Time.Reset();
@@ -169,6 +178,8 @@ namespace UnityEngine
             Resources.Reset();
             Input.Reset();
             AudioListener.pause = false;
+            Application.targetFrameRate = -1;
+            QualitySettings.s_Level = QualitySettings.DefaultLevel;
             UnityEngine.AI.NavMeshAgent.agents.Clear();
             Physics.Reset();
             DG.Tweening.DOTween.ResetAll();
@@ -244,9 +255,52 @@ namespace UnityEngine
             }
         }
 
+        // A scene's objects are made first; their Awake and OnEnable run when all exist.
+        internal static void LoadScene(Action makeObjects)
+        {
+            BeginPlacing();
+            try
+            {
+                makeObjects();
+            }
+            finally
+            {
+                EndPlacing();
+            }
+        }
+
+        // Objects placed from now on (as a scene file holds them, with their inspector values) wait for
+        // EndPlacing to run their Awake and OnEnable.
+        public static void BeginPlacing()
+        {
+            s_Loading = true;
+        }
+
+        public static void EndPlacing()
+        {
+            s_Loading = false;
+            Component[] deferred = s_Deferred.ToArray();
+            s_Deferred.Clear();
+            foreach (Component c in deferred)
+            {
+                if (!c.m_Destroyed && c.gameObject.activeInHierarchy)
+                {
+                    Awaken(c);
+                }
+            }
+        }
+
         // Awake once, then OnEnable if enabled (the object is active).
         internal static void Awaken(Component c)
         {
+            if (s_Loading)
+            {
+                if (!s_Deferred.Contains(c))
+                {
+                    s_Deferred.Add(c);
+                }
+                return;
+            }
             if (!c.m_Awoken)
             {
                 c.m_Awoken = true;

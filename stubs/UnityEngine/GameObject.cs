@@ -180,12 +180,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            T[] all = GetComponentsInChildren<T>();
-            return all.Length > 0 ? all[0] : default(T);
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> found = new List<T>();
@@ -204,19 +198,6 @@ namespace UnityEngine
             {
                 CollectInChildren(child, includeInactive, found);
             }
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                T[] here = t.gameObject.GetComponents<T>();
-                if (here.Length > 0)
-                {
-                    return here[0];
-                }
-            }
-            return default(T);
         }
 
         // The active object of that name; where none of that name exists at all, a blank one (DESIGN 5).

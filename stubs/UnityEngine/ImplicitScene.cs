@@ -7,8 +7,9 @@ using UnityEngine.Events;
 
 namespace UnityEngine
 {
-    // The fields a scene file would have set: a blank object for a GameObject or component, a blank asset, an empty
-    // array or list, an empty string, a new instance of a [Serializable] class.
+    // The fields a scene file would have set: a blank object for a GameObject or component, a blank asset, an array
+    // or list (of one blank asset where it holds art or sounds, else empty), an empty string, a new instance of a
+    // [Serializable] class.
     internal static class SceneFiller
     {
         const int MaxDepth = 4;
@@ -62,19 +63,42 @@ namespace UnityEngine
             }
         }
 
+        static bool IsAsset(Type type)
+        {
+            return typeof(Object).IsAssignableFrom(type) && type != typeof(Object) && !type.IsAbstract && type != typeof(GameObject)
+                && !typeof(Component).IsAssignableFrom(type) && !typeof(ScriptableObject).IsAssignableFrom(type);
+        }
+
         static object Make(Type type, string name, GameObject owner)
         {
             if (type == typeof(string))
             {
                 return string.Empty;
             }
+            // A collection of art or sounds (clips to pick from) holds one blank asset; any other is empty.
             if (type.IsArray)
             {
-                return type.GetArrayRank() == 1 ? Array.CreateInstance(type.GetElementType(), 0) : null;
+                if (type.GetArrayRank() != 1)
+                {
+                    return null;
+                }
+                Type element = type.GetElementType();
+                Array array = Array.CreateInstance(element, IsAsset(element) ? 1 : 0);
+                if (array.Length == 1)
+                {
+                    array.SetValue(Make(element, name, owner), 0);
+                }
+                return array;
             }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
-                return Activator.CreateInstance(type);
+                IList list = (IList)Activator.CreateInstance(type);
+                Type element = type.GetGenericArguments()[0];
+                if (IsAsset(element))
+                {
+                    list.Add(Make(element, name, owner));
+                }
+                return list;
             }
             if (type.IsAbstract || type.IsInterface || type.IsValueType || type.IsGenericTypeDefinition)
             {

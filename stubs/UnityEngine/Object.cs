@@ -124,7 +124,15 @@ namespace UnityEngine
                     }
                 }
             }
-            return found.ToArray();
+            // As Unity's, the array is of the asked type, so `as T[]` works.
+            Object[] typed = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(typed);
+            return typed;
+        }
+
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            return (T[])FindObjectsOfType(typeof(T));
         }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)

@@ -52,8 +52,10 @@ namespace UnityEngine.SceneManagement
                 Raise(sceneUnloaded, old);
             }
             s_Active = new Scene(sceneName);
-            EngineLoop.SceneSetup?.Invoke(sceneName);
+            EngineLoop.LoadScene(() => EngineLoop.SceneSetup?.Invoke(sceneName));
             Raise(sceneLoaded, s_Active, LoadSceneMode.Single);
+            // Objects destroyed while loading (duplicate singletons) are gone before the first frame.
+            EngineLoop.ProcessDestroys();
         }
 
         // Each handler runs; an exception is logged, as Unity does.

@@ -68,7 +68,6 @@ namespace UnityEngine
         public Vector3 forward
         {
             get { return rotation * Vector3.forward; }
-            set { rotation = Quaternion.LookRotation(value); }
         }
 
         public Vector3 right
@@ -107,11 +106,6 @@ namespace UnityEngine
         public int childCount
         {
             get { return children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
         }
 
         public void SetParent(Transform p)
@@ -159,7 +153,8 @@ namespace UnityEngine
                 }
                 if (next == null)
                 {
-                    next = GameObject.MakeBlank(part, null).transform;
+                    GameObject blank = current.gameObject.m_Asset ? new GameObject(part, true) { m_Blank = true } : GameObject.MakeBlank(part, null);
+                    next = blank.transform;
                     next.SetParent(current, false);
                 }
                 current = next;
