@@ -81,7 +81,8 @@ public static class SceneSetup
             {
                 skeleton.AddComponent<BlackSkeleton>();
                 skeleton.AddComponent<UnityEngine.AI.NavMeshAgent>();
-                skeleton.AddComponent<BoxCollider>();
+                skeleton.AddComponent<CapsuleCollider>();
+                skeleton.AddComponent<Animator>();
                 skeleton.tag = "enemy";
             }
             gameManager.enemiesForDailyDungeon.Add(skeleton);
@@ -145,14 +146,19 @@ public static class SceneSetup
             Root("InventoryUseAtWorldDropzone", h, typeof(Image), typeof(InventoryUseAtWorldDropzone));
             // The backpack's trash can: an item dropped on it is destroyed.
             Root("InventoryTrash", h, typeof(Image), typeof(AudioSource), typeof(InventoryTrashDropzone));
-            // The skill bar: each slot's button knows its slot and hero (inspector values).
+            // The skill bar: each slot's button knows its slot and hero, its onClick attacks, a skill can be dropped on it
+            // (inspector values); the ability panel's slots likewise.
             for (int i = 1; i <= 8; i++)
             {
                 foreach (string side in new[] { "Left", "Right" })
                 {
-                    AttackButton slot = Root("AttackButtonSlot" + i + side, h, typeof(AttackButton)).GetComponent<AttackButton>();
+                    AttackButton slot = Root("AttackButtonSlot" + i + side, h, typeof(Button), typeof(AttackButton), typeof(SkillDropzone)).GetComponent<AttackButton>();
                     slot.slotPosition = i;
                     slot.playerPosition = side.ToLower();
+                    slot.GetComponent<Button>().onClick.AddListener(slot.Attack);
+                    AbilityDropzone abilitySlot = Root("AbilitySlot" + i + side, h, typeof(Image), typeof(AbilityDropzone)).GetComponent<AbilityDropzone>();
+                    abilitySlot.slotPosition = i;
+                    abilitySlot.playerPosition = side.ToLower();
                 }
             }
             // The quick consumable buttons: each knows its hero, and its onClick uses the item (inspector values).

@@ -40,7 +40,7 @@ public class GolemBoss : BaseEnemy
     {
         List<Item> leftPlayerWeapons = new List<Item>();
 
-        Item rightEquippedWeapon = GameManager.instance.characterSheetManager.GetEquippedWeapon(CharacterSheetManager.PlayerPosition.LEFT);
+        Item rightEquippedWeapon = GameManager.instance.characterSheetManager.GetEquippedWeapon(CharacterSheetManager.PlayerPosition.RIGHT);
 
         Item leftEquippedWeapon = GameManager.instance.characterSheetManager.GetEquippedWeapon(CharacterSheetManager.PlayerPosition.LEFT);
 

@@ -41,7 +41,7 @@ public class GolemBossWater : BaseEnemy
     {
         List<Item> leftPlayerWeapons = new List<Item>();
 
-        Item rightEquippedWeapon = GameManager.instance.characterSheetManager.GetEquippedWeapon(CharacterSheetManager.PlayerPosition.LEFT);
+        Item rightEquippedWeapon = GameManager.instance.characterSheetManager.GetEquippedWeapon(CharacterSheetManager.PlayerPosition.RIGHT);
 
         Item leftEquippedWeapon = GameManager.instance.characterSheetManager.GetEquippedWeapon(CharacterSheetManager.PlayerPosition.LEFT);
 

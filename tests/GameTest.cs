@@ -15,6 +15,7 @@ public abstract class GameTest : IDisposable
     {
         Directory.CreateDirectory(dataPath);
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
+        UnityEngine.Random.InitState(1);
         GameHost.Start();
     }
 

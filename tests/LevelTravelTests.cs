@@ -51,9 +51,9 @@ public class LevelTravelTests : GameTest
     }
 
     [Fact]
-    public void PrayingAltarRefusesACommonOffering()
+    public void PrayingAltarRefusesACommonOfferingAndGivesARuneForAnUncommonOne()
     {
-        Level(30003);
+        Level(30003, 30005);
         Run(@"new Altar PrayingAltar,BoxCollider 0 0 3
             set Altar PrayingAltar requiredItemTypes FORGE_INGREDIENT
             set Altar PrayingAltar statusEffectsToGive ForgeRune
@@ -61,6 +61,9 @@ public class LevelTravelTests : GameTest
         Offer(0, "Altar");
         Assert.Equal(1, Count(30003));
         Assert.Equal(0, Count(30001));
+        Offer(1, "Altar");
+        Assert.Equal(0, Count(30005));
+        Assert.Equal(1, Count(30001));
     }
 
     [Fact]
@@ -258,7 +261,7 @@ public class LevelTravelTests : GameTest
         onload level1 set Exit ChangeLevelTrigger levelName level2
         onload level1 new Back1 Transform 0 0 -1
         onload level1 new Stand SkillStand,BoxCollider 2 0 -2
-        onload level1 set Stand SkillStand skillId 5
+        onload level1 set Stand SkillStand skillId 2
         onload level2 new Exit ChangeLevelTrigger,BoxCollider 0 0 3 tag=changeLevel
         onload level2 set Exit ChangeLevelTrigger levelName level1
         onload level2 set Exit ChangeLevelTrigger startingPointName Back1";
@@ -280,7 +283,7 @@ public class LevelTravelTests : GameTest
         Run(TwoLevels);
         Level(60000);
         Run("click Altar\nclick Herbs\nclick Stand");
-        Assert.Contains(5, GameManager.instance.skillManager.foundSkills);
+        Assert.Contains(2, GameManager.instance.skillManager.foundSkills);
         Offer(0, "Skull");
         Run("key W\nwait 1.5\nkey W\nwait 1.5");
         Assert.Equal(new Vector3(0, 0, -1), Find("PlayerPrefab").transform.position);

@@ -59,6 +59,9 @@ public class WorldObjectTests : GameTest
         screen = Run("click NpcTalkPanelNextButton\nwait 0.5\nshow NPCTalkText");
         Assert.Contains("have a look at my goods", screen);
         Assert.False(Shown("NpcTalkPanelNextButton"));
+        screen = Run("click NpcTalkPanelClose\nclick Smith\nwait 0.5\nshow NPCTalkText");
+        Assert.Contains("have a look at my goods", screen);
+        Assert.Equal(new[] { 1 }, Game.artifactManager.foundArtifacts);
         Run("click NpcTalkPanelTradeButton\nwait 0.5");
         Assert.True(Shown("NpcPanel"));
         Assert.Equal("Kikdrad Greyflayer The blacksmith", GuiManager.instance.npcTradePanelNpcName.text);
@@ -166,6 +169,19 @@ public class WorldObjectTests : GameTest
         Assert.False(Find("FixedChest").GetComponent<Chest>().isOpened);
         Assert.Equal(25, BackpackIds().Length);
         Assert.Equal(0, Game.inventoryManager.inventory.goldAmount);
+    }
+
+    [Fact]
+    public void ObjectsOutOfReachIgnoreATap()
+    {
+        Level("new Chest Chest,BoxCollider,Animator 0 0 8\nset Chest Chest gemAmount 5\n"
+            + "new Pot Breakable,BoxCollider,AudioSource 0 0 -8 tag=breakable\nset Pot Breakable isRandom false\nset Pot Breakable goldAmount 12\n"
+            + "new Door Door,BoxCollider,AudioSource 6 0 0 tag=door");
+        Run("click Chest\nclick Pot\nclick Door\nwait 4");
+        Assert.False(Find("Chest").GetComponent<Chest>().isOpened);
+        Assert.False(Find("Pot").GetComponent<Breakable>().breakableData.isOpened);
+        Assert.False(Find("Door").GetComponent<Door>().doorData.isOpened);
+        Assert.Equal(0, Game.GetCurrentGemAmount());
     }
 
     [Fact]

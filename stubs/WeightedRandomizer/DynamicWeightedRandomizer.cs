@@ -1,6 +1,6 @@
 // Stand-in for the Weighted Item Randomizer library's IWeightedRandomizer<TKey> and DynamicWeightedRandomizer<TKey>.
 // The library's own random source (src/Weighted_Randomizer/ThreadAwareRandom.cs) is in the game's assembly, which
-// this one cannot see, so it draws from System.Random.
+// this one cannot see, so it draws from the engine's Random, as the game's other rolls do.
 using System;
 using System.Collections.Generic;
 
@@ -14,7 +14,6 @@ namespace Weighted_Randomizer
 
     public class DynamicWeightedRandomizer<TKey> : IWeightedRandomizer<TKey>
     {
-        readonly Random random = new Random();
         readonly Dictionary<TKey, int> weights = new Dictionary<TKey, int>();
         long totalWeight;
 
@@ -28,7 +27,7 @@ namespace Weighted_Randomizer
         // Picks a key with probability weight / total weight and leaves it in the randomizer.
         public TKey NextWithReplacement()
         {
-            long pick = random.NextInt64(0, totalWeight);
+            long pick = UnityEngine.Random.Range(0, (int)totalWeight);
             foreach (KeyValuePair<TKey, int> entry in weights)
             {
                 if (pick < entry.Value)
