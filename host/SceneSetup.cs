@@ -142,10 +142,12 @@ public static class SceneSetup
             // The melee swing effect of each hero (a renderer each).
             Root("Arc_180Left", h, typeof(Renderer), typeof(BasicMeleeAttackEffect));
             Root("Arc_180Right", h, typeof(Renderer), typeof(BasicMeleeAttackEffect));
+            // The backpack's drop zones belong to the Canvas, which the game keeps from level to level.
+            Transform canvas = h.Find("Canvas");
             // The screen area over the world: an item dragged over it is used on the world object where it is dropped.
-            Root("InventoryUseAtWorldDropzone", h, typeof(Image), typeof(InventoryUseAtWorldDropzone));
+            EngineLoop.CreateSceneObject("InventoryUseAtWorldDropzone", canvas, typeof(Image), typeof(InventoryUseAtWorldDropzone));
             // The backpack's trash can: an item dropped on it is destroyed.
-            Root("InventoryTrash", h, typeof(Image), typeof(AudioSource), typeof(InventoryTrashDropzone));
+            EngineLoop.CreateSceneObject("InventoryTrash", canvas, typeof(Image), typeof(AudioSource), typeof(InventoryTrashDropzone));
             // The skill bar: each slot's button knows its slot and hero, its onClick attacks, a skill can be dropped on it
             // (inspector values); the ability panel's slots likewise.
             for (int i = 1; i <= 8; i++)
@@ -176,7 +178,7 @@ public static class SceneSetup
                 Item.ItemType.CONSUMABLE, Item.ItemType.CLOAK, Item.ItemType.BELT, Item.ItemType.GLOVES, Item.ItemType.BRACERS };
             foreach (CharacterSheetManager.PlayerPosition hero in new[] { CharacterSheetManager.PlayerPosition.LEFT, CharacterSheetManager.PlayerPosition.RIGHT })
             {
-                GameObject sheet = Root(hero == CharacterSheetManager.PlayerPosition.LEFT ? "LeftSheet" : "RightSheet", h);
+                GameObject sheet = EngineLoop.CreateSceneObject(hero == CharacterSheetManager.PlayerPosition.LEFT ? "LeftSheet" : "RightSheet", canvas);
                 for (int i = 0; i < slotNames.Length; i++)
                 {
                     CharacterSheetDropzone dropzone = EngineLoop.CreateSceneObject(slotNames[i], sheet.transform, typeof(Image), typeof(CharacterSheetDropzone)).GetComponent<CharacterSheetDropzone>();
