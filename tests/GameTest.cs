@@ -37,6 +37,18 @@ public abstract class GameTest : IDisposable
         return output.ToString();
     }
 
+    // A new game from the main menu: the heroes Anna and Bron with their starter gear, the party at level1's
+    // origin facing +Z.
+    protected void NewGame()
+    {
+        Run(@"call MainMenuManager MainMenuManager NewGame
+            type InputFieldLeft Anna
+            type InputFieldRight Bron
+            call MainMenuManager MainMenuManager SaveCustomizedData
+            call MainMenuManager MainMenuManager SkipIntro
+            wait 2");
+    }
+
     protected static GameObject Find(string path)
     {
         return GameHost.Find(path);

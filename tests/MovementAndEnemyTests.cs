@@ -18,17 +18,6 @@ public class MovementAndEnemyTests : GameTest
         Run("scene level1\nwait 0.5");
     }
 
-    // A new game: the heroes carry their starter weapons, so their skill bar works.
-    void NewGame()
-    {
-        Run(@"call MainMenuManager MainMenuManager NewGame
-            type InputFieldLeft Anna
-            type InputFieldRight Bron
-            call MainMenuManager MainMenuManager SaveCustomizedData
-            call MainMenuManager MainMenuManager SkipIntro
-            wait 2");
-    }
-
     // An enemy as a level scene holds it: its class, agent, animator and body on the monster layer, and its data.
     void Enemy(string name, string type, float x, float z, float hp, float damage = 10)
     {

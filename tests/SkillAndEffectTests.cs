@@ -9,17 +9,6 @@ public class SkillAndEffectTests : GameTest
 
     static BasePlayerManager Right => GameManager.instance.rightPlayerManager;
 
-    // A new game: the heroes carry their starter weapons, so their skill bar works; the party stands at the origin facing +Z.
-    void NewGame()
-    {
-        Run(@"call MainMenuManager MainMenuManager NewGame
-            type InputFieldLeft Anna
-            type InputFieldRight Bron
-            call MainMenuManager MainMenuManager SaveCustomizedData
-            call MainMenuManager MainMenuManager SkipIntro
-            wait 2");
-    }
-
     // An enemy as a level scene holds it: its class, agent, animator and body on the monster layer, and its data.
     void Enemy(string name, string type, float x, float z, float hp, float xp = 0)
     {
