@@ -127,6 +127,8 @@ public static class GameHost
     // world objects get OnMouseDown, OnMouseUp and OnMouseUpAsButton.
     public static void Click(GameObject target)
     {
+        if (!Hit(target))
+            return;
         PointOver(target);
         PointerEventData data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
         foreach (IPointerDownHandler h in target.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
@@ -143,6 +145,9 @@ public static class GameHost
     // The pointer passes over each of OVER (such as a UI strip) on its way from FROM to TO.
     static void Drag(GameObject from, GameObject to, GameObject[] over)
     {
+        if (!Hit(from))
+            return;
+        over = over.Where(Hit).ToArray();
         PointOver(from);
         PointerEventData data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
         foreach (IBeginDragHandler h in from.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(data);
@@ -159,11 +164,12 @@ public static class GameHost
         }
         PointOver(to);
         data.position = Input.mousePosition;
-        foreach (IPointerEnterHandler h in to.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(data);
+        bool hit = Hit(to);
+        if (hit) foreach (IPointerEnterHandler h in to.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(data);
         foreach (IDragHandler h in from.GetComponents<IDragHandler>()) h.OnDrag(data);
-        foreach (IDropHandler h in to.GetComponents<IDropHandler>()) h.OnDrop(data);
+        if (hit) foreach (IDropHandler h in to.GetComponents<IDropHandler>()) h.OnDrop(data);
         foreach (IEndDragHandler h in from.GetComponents<IEndDragHandler>()) h.OnEndDrag(data);
-        foreach (IPointerExitHandler h in to.GetComponents<IPointerExitHandler>()) h.OnPointerExit(data);
+        if (hit) foreach (IPointerExitHandler h in to.GetComponents<IPointerExitHandler>()) h.OnPointerExit(data);
         EngineLoop.Step();
         EventSystem.current.pointerOver.Clear();
     }
@@ -175,8 +181,15 @@ public static class GameHost
         EventSystem.current.pointerOver.Clear();
         if (target.GetComponents<Collider>().Length > 0 && Camera.main != null)
             Input.SetMousePosition(Camera.main.WorldToScreenPoint(target.transform.position));
-        else
+        else if (Hit(target))
             EventSystem.current.pointerOver.Add(target);
+    }
+
+    // Unity's raycaster hits no disabled graphic: a target whose graphics are all disabled gets no pointer event.
+    static bool Hit(GameObject target)
+    {
+        Graphic[] graphics = target.GetComponents<Graphic>();
+        return graphics.Length == 0 || graphics.Any(g => g.enabled);
     }
 
     static void SendToBehaviours(GameObject target, string message)

@@ -67,6 +67,11 @@ public static class SceneSetup
                 collider.center = along * 4f;
                 collider.size = new Vector3(along.x != 0 ? 5f : 3f, 2f, along.z != 0 ? 5f : 3f);
             }
+            // The spells' effects, carried by the party (each hero's projectile starts at the party).
+            foreach (string spell in new[] { "fire_left", "fire_right", "arrow_left", "arrow_right", "lightning_left", "lightning_right" })
+            {
+                EngineLoop.CreateSceneObject("Proj01_" + spell, player.transform, typeof(ParticleSystem), typeof(SpellProjectile));
+            }
             GameManager gameManager = Root("GameManager", h, typeof(GameManager)).GetComponent<GameManager>();
             // Enemies see the party (layer 9) unless a wall (Default layer) is in between.
             gameManager.playerAndWallLayerMask = (1 << 0) | (1 << 9);
@@ -93,7 +98,17 @@ public static class SceneSetup
             {
                 Root("ArtifactId" + i, h, typeof(Image), typeof(Button), typeof(ArtifactImage)).GetComponent<ArtifactImage>().artifactId = i;
             }
-            Root("Canvas", h, typeof(Canvas), typeof(GuiManager));
+            // The Canvas, which the game keeps from level to level, with the dragged item's element (GuiManager's
+            // inspector fields; the drop zones find it by name).
+            Transform canvas = Root("Canvas", h, typeof(Canvas), typeof(GuiManager)).transform;
+            GuiManager guiManager = canvas.GetComponent<GuiManager>();
+            guiManager.inventoryDragElementObject = EngineLoop.CreateSceneObject("InventoryDragElement", canvas, typeof(Image), typeof(CanvasGroup), typeof(InventoryDragElement));
+            guiManager.inventoryDragElement = guiManager.inventoryDragElementObject.GetComponent<InventoryDragElement>();
+            // The heroes' death skull and blood images on the HUD, hidden while the heroes live.
+            foreach (string image in new[] { "Hero1Dead", "Hero2Dead", "Hero1Blood", "Hero2Blood" })
+            {
+                EngineLoop.CreateSceneObject(image, canvas, typeof(Image)).GetComponent<Image>().enabled = false;
+            }
             foreach (Type manager in new[] { typeof(ConsumableBuffManager), typeof(DailyDungeonManagerUi), typeof(DamageTextManager),
                 typeof(FloatingTextManager), typeof(IAPManager), typeof(LocalNotificationManager), typeof(MagicForgeManager),
                 typeof(SideQuestManagerUi), typeof(StorageChestManager), typeof(LootOverlayManager) })
@@ -127,14 +142,32 @@ public static class SceneSetup
                 page.pageNr = i;
                 page.button = page.GetComponent<Button>();
                 page.button.onClick.AddListener(page.Click);
-                h.Find("Canvas").GetComponent<GuiManager>().storagePageButtons.Add(page);
+                guiManager.storagePageButtons.Add(page);
             }
-            // The loot bag prefab has a collider to be tapped.
+            // The NPC's stock slot prefab (from the Resources folder), built as the storage chest slot is, with the NPC's drop zone.
+            GameObject npcSlot = EngineLoop.CreateSceneObject("NpcInventoryElement", prefabs.transform, typeof(InventoryDropzoneNpc));
+            EngineLoop.CreateSceneObject("Image", npcSlot.transform, typeof(Image), typeof(ItemDraggable));
+            EngineLoop.CreateSceneObject("RarityColor", npcSlot.transform, typeof(Image));
+            EngineLoop.CreateSceneObject("PiecesText", EngineLoop.CreateSceneObject("Pieces", npcSlot.transform).transform, typeof(TMPro.TextMeshProUGUI));
+            Resources.Add("NpcInventoryElement", npcSlot);
+            // The gem shop row prefab: its texts and Buy button (IAPElementUi's inspector fields).
+            IAPElementUi row = EngineLoop.CreateSceneObject("iapElementPrefab", prefabs.transform, typeof(IAPElementUi)).GetComponent<IAPElementUi>();
+            row.nameText = EngineLoop.CreateSceneObject("nameText", row.transform, typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
+            row.priceText = EngineLoop.CreateSceneObject("priceText", row.transform, typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
+            row.buyCountText = EngineLoop.CreateSceneObject("buyCountText", row.transform, typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
+            row.buyButton = EngineLoop.CreateSceneObject("buyButton", row.transform, typeof(Image), typeof(Button)).GetComponent<Button>();
+            h.Find("IAPManager").GetComponent<IAPManager>().iapElementPrefab = row.gameObject;
+            // The loot bag prefab has a collider to be tapped: a trigger on the loot layer, which neither spells nor
+            // the enemies' sight take for a wall.
             GameObject drop = (GameObject)Resources.Load("DropPrefab");
             if (drop.GetComponents<Collider>().Length == 0)
             {
-                drop.AddComponent<BoxCollider>();
+                drop.AddComponent<BoxCollider>().isTrigger = true;
+                drop.layer = 8;
             }
+            // The support panel's code fields.
+            Root("UnstuckCodeInput", h, typeof(InputField));
+            Root("NetherChamberFixInput", h, typeof(InputField));
             foreach (string button in HudButtons)
             {
                 Root(button, h, typeof(Button), typeof(UiButtons));
@@ -142,23 +175,22 @@ public static class SceneSetup
             // The melee swing effect of each hero (a renderer each).
             Root("Arc_180Left", h, typeof(Renderer), typeof(BasicMeleeAttackEffect));
             Root("Arc_180Right", h, typeof(Renderer), typeof(BasicMeleeAttackEffect));
-            // The backpack's drop zones belong to the Canvas, which the game keeps from level to level.
-            Transform canvas = h.Find("Canvas");
+            // The backpack's drop zones belong to the Canvas.
             // The screen area over the world: an item dragged over it is used on the world object where it is dropped.
             EngineLoop.CreateSceneObject("InventoryUseAtWorldDropzone", canvas, typeof(Image), typeof(InventoryUseAtWorldDropzone));
             // The backpack's trash can: an item dropped on it is destroyed.
             EngineLoop.CreateSceneObject("InventoryTrash", canvas, typeof(Image), typeof(AudioSource), typeof(InventoryTrashDropzone));
             // The skill bar: each slot's button knows its slot and hero, its onClick attacks, a skill can be dropped on it
-            // (inspector values); the ability panel's slots likewise.
+            // (inspector values); the ability panel's slots likewise. They sit on the Canvas.
             for (int i = 1; i <= 8; i++)
             {
                 foreach (string side in new[] { "Left", "Right" })
                 {
-                    AttackButton slot = Root("AttackButtonSlot" + i + side, h, typeof(Button), typeof(AttackButton), typeof(SkillDropzone)).GetComponent<AttackButton>();
+                    AttackButton slot = EngineLoop.CreateSceneObject("AttackButtonSlot" + i + side, canvas, typeof(Button), typeof(AttackButton), typeof(SkillDropzone)).GetComponent<AttackButton>();
                     slot.slotPosition = i;
                     slot.playerPosition = side.ToLower();
                     slot.GetComponent<Button>().onClick.AddListener(slot.Attack);
-                    AbilityDropzone abilitySlot = Root("AbilitySlot" + i + side, h, typeof(Image), typeof(AbilityDropzone)).GetComponent<AbilityDropzone>();
+                    AbilityDropzone abilitySlot = EngineLoop.CreateSceneObject("AbilitySlot" + i + side, canvas, typeof(Image), typeof(AbilityDropzone)).GetComponent<AbilityDropzone>();
                     abilitySlot.slotPosition = i;
                     abilitySlot.playerPosition = side.ToLower();
                 }
@@ -188,7 +220,6 @@ public static class SceneSetup
                 }
             }
             // The backpack's page tabs (GuiManager.inventoryPageButtons), each with its page and onClick.
-            GuiManager guiManager = h.Find("Canvas").GetComponent<GuiManager>();
             for (int page = 1; page <= 4; page++)
             {
                 InventoryPageButton tab = Root("InventoryPageButton" + page, h, typeof(Button), typeof(InventoryPageButton)).GetComponent<InventoryPageButton>();

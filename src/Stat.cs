@@ -17,11 +17,21 @@ public class Stat
     private const float healthPointsPerVitality = 10f;
     private const float manaPointsPerSpirit = 10f;
 
-    public string name = string.Empty;
+    public string name = "Hero";
     public Sex sex;
     public int avatarIndex;
 
-    public int level = 1;
+    private int levelValue = 1;
+    // The derived values follow the level as soon as it is set (a level up refills to the new maximum)
+    public int level
+    {
+        get { return levelValue; }
+        set
+        {
+            levelValue = value;
+            CalculateValues();
+        }
+    }
     public int xp;
     public int unusedStatPointsForLevelUp;
     public int unusedAbilityPoints;
@@ -57,6 +67,14 @@ public class Stat
     private int itemLuck;
     private int itemHp;
     private int itemMana;
+
+    /// <summary>
+    /// A new hero: the default values, alive with full health and mana.
+    /// </summary>
+    public Stat()
+    {
+        SetupDefaultValues();
+    }
 
     /// <summary>
     /// Calculated values from the level and the given points, full health and mana.

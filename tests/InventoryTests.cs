@@ -106,6 +106,8 @@ public class InventoryTests : GameTest
         Assert.Equal(8001, Backpack.itemsDictionary[1].id);
         Assert.Equal(7001, Backpack.itemsDictionary[2].id);
         Assert.False(Backpack.itemsDictionary.ContainsKey(0));
+        // An empty slot's hidden image takes no tap and no drag.
+        Assert.DoesNotContain("[Error]", Run("click " + Slot + "0/Image\ndrag " + Slot + "0/Image " + Slot + "9"));
         Assert.Equal("2", Run("text " + Slot + "7/Pieces/PiecesText").Trim());
         // The stack counts stay keyed by item id.
         Assert.Equal(new[] { 7000, 7001, 7006 }, new System.Collections.Generic.SortedSet<int>(Backpack.itemsCount.Keys));
@@ -122,6 +124,18 @@ public class InventoryTests : GameTest
         Assert.False(Find("InventoryPageButton2").GetComponent<Button>().interactable);
         Assert.Equal(new Vector2(0, 0), GuiManager.instance.inventoryRectTransform.anchoredPosition);
         Assert.True(Find("InventoryPageButton1").GetComponent<InventoryPageButton>().selectedGo.activeSelf);
+    }
+
+    [Fact]
+    public void ABoughtPageOpensItsTabAndDraggingOverTheTabTurnsToIt()
+    {
+        StartWithLoot("");
+        Run("set GameManager GameManager gemAmount 200\nclick ButtonQuest\nclick IapTabButton\nclick iapElementPrefab(Clone)#0/buyButton\n"
+            + "click CloseQuestPanelButton\nclick ButtonInventory\nwait 1");
+        Assert.Equal(0, GameManager.instance.GetCurrentGemAmount());
+        Run("drag " + Slot + "0/Image InventoryPageButton2 " + Slot + "30");
+        Assert.Equal(new Vector2(0, 475), GuiManager.instance.inventoryRectTransform.anchoredPosition);
+        Assert.Equal(7000, Backpack.itemsDictionary[30].id);
     }
 
     static int[] Ids(int count)

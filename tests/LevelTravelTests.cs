@@ -181,7 +181,8 @@ public class LevelTravelTests : GameTest
     public void WalkingIntoALevelExitSavesAndEntersTheNextLevelAtItsStartPoint()
     {
         Level();
-        Run(@"onload level2 new Gate2 Transform 12 0 18
+        string output = Run(@"call GameManager GameManager ReplaceSkillAtSlot 1 2 left
+            onload level2 new Gate2 Transform 12 0 18
             onload level2 set Gate2 Transform eulerAngles 0,90,0
             new Exit ChangeLevelTrigger,BoxCollider 0 0 3 tag=changeLevel
             set Exit ChangeLevelTrigger levelName level2
@@ -189,6 +190,9 @@ public class LevelTravelTests : GameTest
             wait 0.2
             key W
             wait 1.5");
+        Assert.DoesNotContain("[Error]", output);
+        // The skill bar keeps its skills.
+        Assert.Equal("BasicMeleeAttack", Run("get AttackButtonSlot2Left AttackButton skill").Trim());
         Assert.Equal("level2", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.Equal(new Vector3(12, 0, 18), Find("PlayerPrefab").transform.position);
         Assert.Equal(3, Find("PlayerPrefab").GetComponent<GridMovement>().GetFacing());

@@ -36,6 +36,14 @@ public class MainMenuTests : GameTest
     }
 
     [Fact]
+    public void AHeroWhoseNameFieldIsLeftEmptyKeepsAName()
+    {
+        NewGame("Anna", "");
+        Assert.NotEqual(string.Empty, GameManager.instance.rightPlayerManager.stat.name);
+        Assert.NotEqual(string.Empty, SaveManager.GetCurrentSaveFile().rightPlayerStat.name);
+    }
+
+    [Fact]
     public void NewGameAfterTheIntroStartsLevelOneWithNamedGearedHeroesAndSaves()
     {
         string screen = Run("call MainMenuManager MainMenuManager NewGame\ntype InputFieldLeft Tester4821\ntype InputFieldRight Bron\n"
@@ -44,6 +52,7 @@ public class MainMenuTests : GameTest
         Assert.Contains("LevelTitle: level1", screen);
         Assert.Contains("LeftPlayerName: Tester4821", screen);
         Assert.Contains("RightPlayerName: Bron", screen);
+        Assert.False(Find("Hero1Dead").GetComponent<Image>().enabled);
         GameManager gm = GameManager.instance;
         Assert.Equal(8001, gm.characterSheetManager.GetEquippedWeapon(CharacterSheetManager.PlayerPosition.RIGHT).id);
         Assert.Equal(7000, gm.characterSheetManager.GetItemAtSlot(CharacterSheetManager.SlotId.CONSUMABLE, CharacterSheetManager.PlayerPosition.LEFT).id);

@@ -24,10 +24,10 @@ public class MetaGameTests : GameTest
     }
 
     // The gem shop row with this name: a tap on its Buy button.
-    static void BuyInShop(string name)
+    void BuyInShop(string name)
     {
-        IAPElementUi row = UnityEngine.Object.FindObjectsOfType(typeof(IAPElementUi)).Cast<IAPElementUi>().First(r => r.nameText.text == name);
-        GameHost.Click(row.buyButton.gameObject);
+        int row = GameManager.instance.iapElementManager.elements.FindIndex(e => e.name == name);
+        Run("click ButtonQuest\nclick IapTabButton\nclick iapElementPrefab(Clone)#" + row + "/buyButton");
     }
 
     [Fact]
@@ -203,7 +203,7 @@ public class MetaGameTests : GameTest
     {
         NewGame();
         GameManager gm = GameManager.instance;
-        Run("click FixNetherChamberKey\ntype NetherChamberFixInput 1234\nclick FixNetherChamberKey");
+        Run("type NetherChamberFixInput 1234\nclick FixNetherChamberKey");
         Assert.False(gm.inventoryManager.inventory.IsItemInInventory(9002));
         Run("type NetherChamberFixInput 7796\nclick FixNetherChamberKey");
         Assert.True(gm.inventoryManager.inventory.IsItemInInventory(9002));

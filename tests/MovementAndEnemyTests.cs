@@ -110,6 +110,8 @@ public class MovementAndEnemyTests : GameTest
     public void HeroHudShowsBarsRegeneratesManaShowsDamageAndDeath()
     {
         Level();
+        Assert.False(Find("Hero1Dead").GetComponent<UnityEngine.UI.Image>().enabled);
+        Assert.False(Find("Hero2Blood").GetComponent<UnityEngine.UI.Image>().enabled);
         Run("call LeftPlayer LeftPlayer UseMana 30");
         Assert.Contains("Hero1ManaText: 70/100", Run("show Hero1"));
         Assert.Equal(0.7f, Find("Hero1ManaBar").GetComponent<UnityEngine.UI.Image>().fillAmount, 2);

@@ -43,6 +43,7 @@ public class SkillAndEffectTests : GameTest
     {
         NewGame();
         Left.stat.healthPoints = 10;
+        float maxHealth = Left.stat.maxHealthPoints, maxMana = Left.stat.maxManaPoints;
         Enemy("Goblin", "GoblinWarrior", 0, 4, 1, 60);
 
         string screen = Run("call AttackButtonSlot2Left AttackButton Attack\nwait 1\nshow Chat");
@@ -51,7 +52,10 @@ public class SkillAndEffectTests : GameTest
         Assert.Equal(2, Left.stat.level);
         Assert.Equal(10, Left.stat.unusedStatPointsForLevelUp);
         Assert.Equal(1, Left.stat.unusedAbilityPoints);
+        Assert.Equal(maxHealth + 20, Left.stat.maxHealthPoints);
+        Assert.Equal(maxMana + 20, Left.stat.maxManaPoints);
         Assert.Equal(Left.stat.maxHealthPoints, Left.stat.healthPoints);
+        Assert.Equal(Left.stat.maxManaPoints, Left.stat.manaPoints);
         Assert.True(Find("Hero1LevelUp").GetComponent<UnityEngine.UI.Image>().enabled);
     }
 
@@ -114,8 +118,9 @@ public class SkillAndEffectTests : GameTest
             Assert.True(goblin.healthPoints < hp - 1, "slot " + slot);
         }
 
-        Run("new WoodWall BreakableWoodWall,BoxCollider,AudioSource -3 0 0 tag=BreakableWoodWall\nset WoodWall BoxCollider size 0.5,6,6\n"
-            + "key Q 0.1\nwait 40\nclick AttackButtonSlot8Left\nwait 4");
+        // The party has moved on: the spell starts where it stands.
+        Run("set PlayerPrefab Transform position 12,0,12\nnew WoodWall BreakableWoodWall,BoxCollider,AudioSource 9 0 12 tag=BreakableWoodWall\n"
+            + "set WoodWall BoxCollider size 0.5,6,6\nkey Q 0.1\nwait 40\nclick AttackButtonSlot8Left\nwait 4");
         Assert.True(Find("WoodWall").GetComponent<BreakableWoodWall>().breakableWoodWallData.isBreaked);
     }
 

@@ -107,6 +107,20 @@ public class TradeAndForgeTests : GameTest
             "call " + name + " GoblinWarrior Die\nwait 1");
     }
 
+    [Fact]
+    public void ALootBagNeitherStopsASpellNorHidesThePartyFromAnEnemy()
+    {
+        NewGameWithLoot("");
+        KillGoblin("Goblin");
+        Run("new Goblin2 GoblinWarrior,NavMeshAgent,Animator,CapsuleCollider,AudioSource 0 0 8 tag=enemy layer=10\n"
+            + "set Goblin2 GoblinWarrior enemyData.baseHp 100000\nwait 3");
+        GoblinWarrior goblin = Find("Goblin2").GetComponent<GoblinWarrior>();
+        Assert.True(goblin.transform.position.z < 4);
+        float hp = goblin.healthPoints;
+        Run("call GameManager GameManager ReplaceSkillAtSlot 9 3 left\nclick AttackButtonSlot3Left\nwait 3");
+        Assert.True(goblin.healthPoints < hp);
+    }
+
     static int Lines(string output)
     {
         return output.Trim().Split('\n').Length;
@@ -181,6 +195,11 @@ public class TradeAndForgeTests : GameTest
         Assert.Contains("Kikdrad Greyflayer The blacksmith", OpenTrade("BLACKSMITH"));
         Assert.Equal("[[50001, 1], [30002, 1], [30001, 1], [30031, 1], [30032, 1]]",
             Run("get GameManager GameManager npcInventoryManager.inventory.itemsCount").Trim());
+
+        // A tap on a stock item opens no backpack item (no Sell button).
+        Run("click " + NpcSlot(2));
+        Assert.Null(UnityEngine.GameObject.Find("itemInfoPopupInventory"));
+        Assert.Null(Find("NpcInventorySlots/NpcInventoryElement(Clone)#2").GetComponent<InventoryDropzone>());
 
         // The Rebirth Elixir costs 300.
         string screen = Run("drag " + NpcSlot(0) + " InventorySlots/InventoryElement(Clone)#10\nshow NpcPanelMessage\n" + Backpack + "goldAmount");

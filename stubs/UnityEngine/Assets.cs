@@ -128,6 +128,12 @@ namespace UnityEngine
             return names.ToArray();
         }
 
+        // The project's Resources folder: the host's scene setup puts a prefab there as the folder holds it.
+        public static void Add(string path, Object asset)
+        {
+            s_Loaded[path] = asset;
+        }
+
         internal static void Reset()
         {
             s_Loaded.Clear();
