@@ -129,11 +129,12 @@ public static class SceneSetup
             StorageChestElement element = storageSlot.AddComponent<StorageChestElement>();
             element.storageChestDropzone = storageSlot.AddComponent<StorageChestDropzone>();
             element.rectTransform = storageSlot.GetComponent<RectTransform>();
-            element.image = EngineLoop.CreateSceneObject("Image", storageSlot.transform, typeof(Image)).GetComponent<Image>();
-            element.itemDraggable = element.image.gameObject.AddComponent<ItemDraggable>();
-            element.rarityColorImage = EngineLoop.CreateSceneObject("RarityColor", storageSlot.transform, typeof(Image)).GetComponent<Image>();
-            element.piecesGo = EngineLoop.CreateSceneObject("Pieces", storageSlot.transform);
-            element.piecesText = EngineLoop.CreateSceneObject("PiecesText", element.piecesGo.transform, typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
+            ItemSlotChildren(storageSlot.transform);
+            element.image = storageSlot.transform.Find("Image").GetComponent<Image>();
+            element.itemDraggable = element.image.GetComponent<ItemDraggable>();
+            element.rarityColorImage = storageSlot.transform.Find("RarityColor").GetComponent<Image>();
+            element.piecesGo = storageSlot.transform.Find("Pieces").gameObject;
+            element.piecesText = element.piecesGo.transform.Find("PiecesText").GetComponent<TMPro.TextMeshProUGUI>();
             h.Find("StorageChestManager").GetComponent<StorageChestManager>().storageChestElementPrefab = storageSlot;
             // The storage chest's four page buttons (inspector list and onClick).
             for (int i = 1; i <= 4; i++)
@@ -146,9 +147,7 @@ public static class SceneSetup
             }
             // The NPC's stock slot prefab (from the Resources folder), built as the storage chest slot is, with the NPC's drop zone.
             GameObject npcSlot = EngineLoop.CreateSceneObject("NpcInventoryElement", prefabs.transform, typeof(InventoryDropzoneNpc));
-            EngineLoop.CreateSceneObject("Image", npcSlot.transform, typeof(Image), typeof(ItemDraggable));
-            EngineLoop.CreateSceneObject("RarityColor", npcSlot.transform, typeof(Image));
-            EngineLoop.CreateSceneObject("PiecesText", EngineLoop.CreateSceneObject("Pieces", npcSlot.transform).transform, typeof(TMPro.TextMeshProUGUI));
+            ItemSlotChildren(npcSlot.transform);
             Resources.Add("NpcInventoryElement", npcSlot);
             // The gem shop row prefab: its texts and Buy button (IAPElementUi's inspector fields).
             IAPElementUi row = EngineLoop.CreateSceneObject("iapElementPrefab", prefabs.transform, typeof(IAPElementUi)).GetComponent<IAPElementUi>();
@@ -234,6 +233,14 @@ public static class SceneSetup
             root.SetParent(null);
         }
         Object.DestroyImmediate(holder);
+    }
+
+    // An item slot prefab's children: the dragged item's "Image", its rarity colour and its piece count.
+    static void ItemSlotChildren(Transform slot)
+    {
+        EngineLoop.CreateSceneObject("Image", slot, typeof(Image), typeof(ItemDraggable));
+        EngineLoop.CreateSceneObject("RarityColor", slot, typeof(Image));
+        EngineLoop.CreateSceneObject("PiecesText", EngineLoop.CreateSceneObject("Pieces", slot).transform, typeof(TMPro.TextMeshProUGUI));
     }
 
     static GameObject Root(string name, Transform holder, params Type[] components)
