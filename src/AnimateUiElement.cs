@@ -27,16 +27,16 @@ public class AnimateUiElement : MonoBehaviour
 
         if (animType == AnimType.SWIPE_FROM_BOTTOM)
         {
-            // Shifted up by moveAmount, so with 100 and an original y of 0 the element starts at
-            // 100 and moves down to 0.
-            transform.GetComponent<RectTransform>().anchoredPosition += new Vector2(0, moveAmount);
+            // Shifted down by moveAmount, so with 100 and an original y of 0 the element starts at
+            // -100 and moves up to 0.
+            transform.GetComponent<RectTransform>().anchoredPosition -= new Vector2(0, moveAmount);
             transform.GetComponent<RectTransform>().DOAnchorPosY(originalAnchoredPosition.y, animTime).SetEase(ease).SetDelay(delay);
         }
 
         if (animType == AnimType.SWIPE_FROM_LEFT)
         {
-            // Shifted right by moveAmount and tweened back to the stored x.
-            transform.GetComponent<RectTransform>().anchoredPosition += new Vector2(moveAmount, 0);
+            // Shifted left by moveAmount and tweened back to the stored x.
+            transform.GetComponent<RectTransform>().anchoredPosition -= new Vector2(moveAmount, 0);
             transform.GetComponent<RectTransform>().DOAnchorPosX(originalAnchoredPosition.x, animTime).SetEase(ease).SetDelay(delay);
         }
 

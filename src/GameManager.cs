@@ -1465,7 +1465,7 @@ public class GameManager : MonoBehaviour {
             }
         }
 
-        if (saveFile.storageInventory.itemsDictionary == null) {
+        if (saveFile.storageInventory != null && saveFile.storageInventory.itemsDictionary == null) {
             saveFile.storageInventory.itemsDictionary = new Dictionary<int, Item>();
 
             int itemIndex = 0;

@@ -201,9 +201,10 @@ public static class SaveManager
 		saveFile.isStorageChestAdditionalSpaceQuest1Completed = GameManager.instance.isStorageChestAdditionalSpaceQuest1Completed;
 
 		BinaryFormatter binaryFormatter = new BinaryFormatter();
-		FileStream file = File.Create(GetFullSavePath() + "/savedGames.gd");
-		binaryFormatter.Serialize(file, saveFile);
-		file.Close();
+		using (FileStream file = File.Create(GetFullSavePath() + "/savedGames.gd"))
+		{
+			binaryFormatter.Serialize(file, saveFile);
+		}
 
 		// Update current selected profile's datetime to now, since we're saving it
 		UpdateSelectedProfileData();
@@ -329,10 +330,11 @@ public static class SaveManager
 		if (File.Exists(GetFullSavePath() + "/savedGames.gd"))
 		{
 			BinaryFormatter binaryFormatter = new BinaryFormatter();
-			FileStream file = File.Open(GetFullSavePath() + "/savedGames.gd", FileMode.Open);
-			file.Position = 0;
-			save = (SaveFile)binaryFormatter.Deserialize(file);
-			file.Close();
+			using (FileStream file = File.Open(GetFullSavePath() + "/savedGames.gd", FileMode.Open))
+			{
+				file.Position = 0;
+				save = (SaveFile)binaryFormatter.Deserialize(file);
+			}
 			return save;
 		}
 		return null;
@@ -393,9 +395,10 @@ public static class SaveManager
 		if (File.Exists(GetFullSavePath() + "/savedGames.gd"))
 		{
 			BinaryFormatter binaryFormatter = new BinaryFormatter();
-			FileStream file = File.Open(GetFullSavePath() + "/savedGames.gd", FileMode.Open);
-			save = (SaveFile)binaryFormatter.Deserialize(file);
-			file.Close();
+			using (FileStream file = File.Open(GetFullSavePath() + "/savedGames.gd", FileMode.Open))
+			{
+				save = (SaveFile)binaryFormatter.Deserialize(file);
+			}
 		}
 
 		loadedSave = save;

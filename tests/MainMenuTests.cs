@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -93,6 +94,21 @@ public class MainMenuTests : GameTest
         GameHost.Start();
         Run("call MainMenuManager MainMenuManager SelectProfile 3");
         Assert.Null(GameObject.Find("ButtonContinue"));
+    }
+
+    [Fact]
+    public void ContinueLoadsASaveWithoutAStorageChest()
+    {
+        NewGame();
+        Run("click ButtonMenu\nclick SaveGame\nwait 1");
+        SaveFile save = SaveManager.GetCurrentSaveFile();
+        save.storageInventory = null;
+        using (FileStream file = File.Create(Path.Combine(dataPath, "savedGames.gd")))
+            new BinaryFormatter().Serialize(file, save);
+        GameHost.Start();
+        string screen = Run("call MainMenuManager MainMenuManager Continue\nwait 2\nshow");
+        Assert.DoesNotContain("[Error]", screen);
+        Assert.Contains("LeftPlayerName: Anna", screen);
     }
 
     [Fact]
