@@ -231,9 +231,10 @@ public static class SaveManager
 		saveFilePermanent.iapElements = GameManager.instance.iapElementManager.elements;
 
 		BinaryFormatter binaryFormatterPermanent = new BinaryFormatter();
-		FileStream filePermanent = File.Create(Application.persistentDataPath + "/savedGamesPer.gd");
-		binaryFormatterPermanent.Serialize(filePermanent, saveFilePermanent);
-		filePermanent.Close();
+		using (FileStream filePermanent = File.Create(Application.persistentDataPath + "/savedGamesPer.gd"))
+		{
+			binaryFormatterPermanent.Serialize(filePermanent, saveFilePermanent);
+		}
 
 		// Create a backup file on a regular basis (not creating an every save, since that could slow things)
 		if (File.Exists(Application.persistentDataPath + "/savedGamesPerBackup1.gd"))
@@ -287,9 +288,10 @@ public static class SaveManager
 	static void WriteDataToFile(string fullPathWithFilename, object data)
 	{
 		BinaryFormatter binaryFormatter = new BinaryFormatter();
-		FileStream file = File.Create(fullPathWithFilename);
-		binaryFormatter.Serialize(file, data);
-		file.Close();
+		using (FileStream file = File.Create(fullPathWithFilename))
+		{
+			binaryFormatter.Serialize(file, data);
+		}
 	}
 
 	static void WriteJsonDataToFile(string path, string filename, object data)
@@ -350,9 +352,10 @@ public static class SaveManager
 
 		System.IO.Directory.CreateDirectory(GetFullSavePath());
 
-		FileStream file = File.Create(GetFullSavePath() + "/savedGames.gd");
-		binaryFormatter.Serialize(file, save);
-		file.Close();
+		using (FileStream file = File.Create(GetFullSavePath() + "/savedGames.gd"))
+		{
+			binaryFormatter.Serialize(file, save);
+		}
 		CreatePermanentDataSaveIfNotExists();
 
 		// write new save files in the new json format
@@ -367,9 +370,10 @@ public static class SaveManager
 		CreatePermanentDataSaveIfNotExists();
 		SaveFilePermanent saveFilePermanent = new SaveFilePermanent();
 		BinaryFormatter binaryFormatter = new BinaryFormatter();
-		FileStream file = File.Open(Application.persistentDataPath + "/savedGamesPer.gd", FileMode.Open);
-		saveFilePermanent = (SaveFilePermanent)binaryFormatter.Deserialize(file);
-		file.Close();
+		using (FileStream file = File.Open(Application.persistentDataPath + "/savedGamesPer.gd", FileMode.Open))
+		{
+			saveFilePermanent = (SaveFilePermanent)binaryFormatter.Deserialize(file);
+		}
 		return saveFilePermanent;
 	}
 
@@ -381,9 +385,10 @@ public static class SaveManager
 			SaveFilePermanent saveFilePermanent = new SaveFilePermanent();
 
 			BinaryFormatter binaryFormatterPermanent = new BinaryFormatter();
-			FileStream filePermanent = File.Create(Application.persistentDataPath + "/savedGamesPer.gd");
-			binaryFormatterPermanent.Serialize(filePermanent, saveFilePermanent);
-			filePermanent.Close();
+			using (FileStream filePermanent = File.Create(Application.persistentDataPath + "/savedGamesPer.gd"))
+			{
+				binaryFormatterPermanent.Serialize(filePermanent, saveFilePermanent);
+			}
 			// also create it in the new json data format
 			WriteJsonDataToFile(Application.persistentDataPath, "savedGamePerV2", saveFilePermanent);
 		}
