@@ -154,7 +154,7 @@ public class Chest : MonoBehaviour
         {
             if (isRandom)
             {
-                if (IsDropSomething())
+                if (IsDropSomething() && generatedItems == null)
                 {
                     if (forceDropRarity)
                     {

@@ -404,10 +404,14 @@ public class GameManager : MonoBehaviour {
         resetBlacksmithInventory = true;
     }
 
+    // The NPC whose goods the shared NPC inventory holds: the other NPC sets up its own goods.
+    private BaseNpc npcInventoryOwner;
+
     public void SetupNpcInventory () {
         if (openedNpc == npcBlacksmith) {
-            if (resetBlacksmithInventory) {
+            if (resetBlacksmithInventory || npcInventoryOwner != npcBlacksmith) {
                 resetBlacksmithInventory = false;
+                npcInventoryOwner = npcBlacksmith;
 
                 npcInventoryManager.RemoveAll();
                 npcInventoryManager.AddItem(itemManager.GetItemById(50001), 1);
@@ -427,8 +431,9 @@ public class GameManager : MonoBehaviour {
             }
         }
         else if (openedNpc == luckyChestVendor) {
-            if (resetBlacksmithInventory) {
+            if (resetBlacksmithInventory || npcInventoryOwner != luckyChestVendor) {
                 resetBlacksmithInventory = false;
+                npcInventoryOwner = luckyChestVendor;
 
                 npcInventoryManager.RemoveAll();
                 

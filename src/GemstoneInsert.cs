@@ -65,6 +65,14 @@ public class GemstoneInsert : BaseMagicForgeRecipe
         {
             inputs[itemSlotIndex].item.socket3ItemId = inputs[gemstoneSlotIndex].item.id;
         }
+        else if (inputs[itemSlotIndex].item.socket4ItemId == 0)
+        {
+            inputs[itemSlotIndex].item.socket4ItemId = inputs[gemstoneSlotIndex].item.id;
+        }
+        else if (inputs[itemSlotIndex].item.socket5ItemId == 0)
+        {
+            inputs[itemSlotIndex].item.socket5ItemId = inputs[gemstoneSlotIndex].item.id;
+        }
 
         List<Item> results = new List<Item>();
         results.Add(inputs[itemSlotIndex].item);

@@ -333,7 +333,7 @@ public class GuiManager : MonoBehaviour
         if (compareItemRight != null)
         {
             itemInfoPopupCompareRight.SetActive(true);
-            itemInfoPopupCompareRight.GetComponent<ItemInfoPopupUi>().Init(compareItemRight, 0, ItemInfoPopupUi.ClickSource.Compare, CharacterSheetManager.PlayerPosition.LEFT);
+            itemInfoPopupCompareRight.GetComponent<ItemInfoPopupUi>().Init(compareItemRight, 0, ItemInfoPopupUi.ClickSource.Compare, CharacterSheetManager.PlayerPosition.RIGHT);
         }
         
         Vector2 position = new Vector2(450, -80);

@@ -265,7 +265,7 @@ public class InventoryManager
         {
             if(kv.Value.IsStackable() == true && inventory.itemsCount.ContainsKey(kv.Value.id) == false)
             {
-                if (dictionaryToAdd.ContainsKey(kv.Value) == false)
+                if (dictionaryToAdd.Keys.Any(i => i.id == kv.Value.id) == false)
                 {
                     int _amountToAdd = inventory.itemsDictionary.Count(pair => pair.Value.id == kv.Value.id);
                     dictionaryToAdd.Add(kv.Value, _amountToAdd);
@@ -510,14 +510,15 @@ public class InventoryManager
         if (itemAtSlot.IsStackable())
         {
             int _itemCount = inventory.GetItemCount(_itemId);
-            if (_itemCount > amountToRemove)
+            if (amountToRemove != -1 && _itemCount > amountToRemove)
             {
                 inventory.itemsCount[_itemId] = _itemCount - amountToRemove;
             }
             else
             {
                 inventory.itemsCount.Remove(_itemId);
-                RemoveItemAtSlot(_slotId);
+                if(_slotId != -1)
+                    RemoveItemAtSlot(_slotId);
             }
 
         }

@@ -418,7 +418,8 @@ public class ItemInfoPopupUi : MonoBehaviour, IPointerClickHandler
 
         GameManager.instance.audioManager.UiItemPositionChange();
 
-        CharacterSheetManager.SlotId slotId = GuiManager.instance.GetCharacterSheetSlotId(item.itemType, compareOnGearNumber);
+        // Compare has already turned compareOnGearNumber to the next gear slot: equip into the one compared.
+        CharacterSheetManager.SlotId slotId = GuiManager.instance.GetCharacterSheetSlotId(item.itemType, compareOnGearNumber == 1 ? 2 : 1);
         Item equippedItem = GameManager.instance.characterSheetManager.GetItemAtSlot(slotId, playerPosition);
         if(equippedItem == null)
         {

@@ -32,9 +32,10 @@ public class WaveOfRenewal : BaseMagicForgeRecipe {
 
         // Require all specific ingredients
         int totalMatches = 0;
+        List<int> unmatchedItemIds = new List<int>(requiredItemIds);
         foreach (var input in inputs) {
             if (input.item != null) {
-                if (requiredItemIds.Contains(input.item.id)) {
+                if (unmatchedItemIds.Remove(input.item.id)) {
                     totalMatches++;
                 }
             }

@@ -87,6 +87,18 @@ public class InventoryTests : GameTest
     }
 
     [Fact]
+    public void EquippingAfterComparingWithTheFirstRingReplacesThatRing()
+    {
+        StartWithLoot("20002,20002");
+        Run("set LeftPlayer LeftPlayer stat.level 2\ndrag " + Slot + "2/Image LeftSheet/Ring1Slot");
+        Item ring = Backpack.itemsDictionary[3];
+        Run("click " + Slot + "3/Image\ncall itemInfoPopupInventory ItemInfoPopupUi Compare\ncall itemInfoPopupInventory ItemInfoPopupUi EquipLeft");
+        Assert.Same(ring, Equipped(CharacterSheetManager.SlotId.RING1, CharacterSheetManager.PlayerPosition.LEFT));
+        Assert.Null(Equipped(CharacterSheetManager.SlotId.RING2, CharacterSheetManager.PlayerPosition.LEFT));
+        Assert.Equal(20002, Backpack.itemsDictionary[3].id);
+    }
+
+    [Fact]
     public void PotionsShowNoCompareButtonAndNoUseButton()
     {
         StartWithLoot("");
@@ -173,6 +185,19 @@ public class InventoryTests : GameTest
         Assert.Null(Equipped(CharacterSheetManager.SlotId.HAT, CharacterSheetManager.PlayerPosition.LEFT));
         Assert.Equal(8002, Backpack.itemsDictionary[9].id);
         Assert.Contains("Defense: 4", Run("click ButtonInventory\nwait 1\ntext LeftSheetStatsText"));
+    }
+
+    [Fact]
+    public void AnOldSaveWithAPotionInTwoSlotsLoadsAsOneStackOfTwo()
+    {
+        StartWithLoot("");
+        // An older save kept each stackable item in its own slot, with no stack counts.
+        Backpack.itemsCount.Remove(7000);
+        Backpack.itemsDictionary[5] = GameManager.instance.itemManager.GetItemById(7000);
+        Backpack.itemsDictionary[0] = GameManager.instance.itemManager.GetItemById(7000);
+        Run("click CloseInventoryButton\nwait 1\nclick SaveGame\nwait 1\nscene mainMenu\nwait 1\ncall MainMenuManager MainMenuManager Continue\nwait 3");
+        Assert.Equal(2, Backpack.itemsCount[7000]);
+        Assert.Equal(2, Backpack.itemsDictionary.Count);
     }
 
     [Fact]

@@ -223,7 +223,10 @@ public class TradeAndForgeTests : GameTest
     public void TheLuckyChestVendorStocksTheLuckyChests()
     {
         NewGameWithLoot("", 300);
-        Assert.Contains("Kizmuri Greyflayer", OpenTrade("LUCKY_CHEST_VENDOR"));
+        // The blacksmith's trade panel first, on the same level.
+        OpenTrade("BLACKSMITH");
+        Run("click CloseNpcPanelButton\nwait 1\nset Npc NpcClick npc LUCKY_CHEST_VENDOR\nclick Npc\nclick NpcTalkPanelTradeButton");
+        Assert.Contains("Kizmuri Greyflayer", Run("show npcTradePanelNpcName"));
         string stock = Run("get GameManager GameManager npcInventoryManager.inventory.itemsCount").Trim();
         Assert.Equal("[[50008, 1], [50004, 1], [50005, 1], [50006, 1], [50007, 1]]", stock);
     }
@@ -250,6 +253,15 @@ public class TradeAndForgeTests : GameTest
         Assert.Equal("Health Potion", Run("get MagicForgeManager MagicForgeManager forgeResult.nameText.text").Trim());
         Assert.Equal("[[7000, 2], [7001, 2], [30003, 1], [7004, 1]]", Run(Backpack + "itemsCount").Trim());
         Assert.Equal("null", Run("get ForgeInput1 ForgeInput item").Trim());
+    }
+
+    [Fact]
+    public void FiveDreamEssencesWithoutAForgeRuneMakeNoWaveOfRenewal()
+    {
+        // Backpack: 0 Small Health Potion, 1 Small Mana Potion, 2 Dream Essence x5.
+        NewGameWithLoot(Repeat(30030, 5));
+        Forge(2, 2, 2, 2, 2);
+        Assert.Contains("The forge is not accepting these items.", Run("show OverlayInfo"));
     }
 
     [Fact]
