@@ -23,7 +23,9 @@ public class VirtualCellGrid: IEnumerable<VirtualCell>
     /// </summary>
     [SerializeField]
     VirtualCellArray[] grid;
+    [SerializeField]
     int size_x;
+    [SerializeField]
     int size_y;
 
 

@@ -106,7 +106,8 @@ public class DeathTrap : MonoBehaviour
         else
         {
             CancelInvoke();
-            // Restores the position saved in Awake after future Animate calls are cancelled.
+            transform.DOKill();
+            // Restores the position saved in Awake after future Animate calls and running tweens are cancelled.
             transform.position = startPosition;
         }
     }

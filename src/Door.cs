@@ -66,6 +66,11 @@ public class Door : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        BaseEnemy.enemyDeadEvent -= EnemyDead;
+    }
+
     public void AddEnemies(List<BaseEnemy> _enemiesToAdd)
     {
         enemiesToKillForOpen.AddRange(_enemiesToAdd);
@@ -81,7 +86,10 @@ public class Door : MonoBehaviour
         if (requiredEnemiesKilled >= enemiesToKillForOpen.Count)
         {
             BaseEnemy.enemyDeadEvent -= EnemyDead;
-            Open();
+            if (!doorData.isOpened)
+            {
+                Open();
+            }
         }
 
     }
@@ -224,6 +232,10 @@ public class Door : MonoBehaviour
         else if (openDirection == OpenDirection.HORIZONTAL_RELATIVE_OTHER_SIDE)
         {
             transform.DOLocalRotate(new Vector3(0, 110, 0), moveTime).SetRelative().OnComplete(() => { doorData.isMoving = false; });
+        }
+        else if (openDirection == OpenDirection.HORIZONTAL_SLIDE_LEFT_RELATIVE)
+        {
+            transform.DOLocalMoveZ(2.3f, moveTime).SetRelative().OnComplete(() => { doorData.isMoving = false; });
         }
         else
         {

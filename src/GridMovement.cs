@@ -85,7 +85,7 @@ public class GridMovement : MonoBehaviour
 
         if (swipe.x < -Mathf.Abs(swipe.y))
         {
-            if (IsMoving == false && isLookRotationInChange == false)
+            if (IsMoving == false && isLookRotationInChange == false && !gameManager.isGameOver && !gameManager.isLevelChangingInProgress)
             {
                 InterruptSkills();
                 if (GameManager.instance.isSwipeInverted == 1)
@@ -101,7 +101,7 @@ public class GridMovement : MonoBehaviour
 
         if (swipe.x > Mathf.Abs(swipe.y))
         {
-            if (IsMoving == false && isLookRotationInChange == false)
+            if (IsMoving == false && isLookRotationInChange == false && !gameManager.isGameOver && !gameManager.isLevelChangingInProgress)
             {
                 InterruptSkills();
                 if (GameManager.instance.isSwipeInverted == 1)
@@ -414,7 +414,7 @@ public class GridMovement : MonoBehaviour
             return;
         }
 
-        if (isLookRotationInChange == false)
+        if (isLookRotationInChange == false && IsMoving == false)
         {
             isLookRotationInChange = true;
             if (isLookingDown)

@@ -41,7 +41,7 @@ public class GridMovementV2 : MonoBehaviour
     private RaycastHit hitLeft;
     private RaycastHit hitRight;
 
-    private float m_MaxDistance = 300;
+    private float m_MaxDistance = 4;
     public LayerMask layermask;
 
     public Vector3 fromForward;
@@ -217,6 +217,13 @@ public class GridMovementV2 : MonoBehaviour
     {
         if (!CanMove(-transform.forward))
         {
+            yield break;
+        }
+
+        if (hitDetectBack && !gameManager.IsGodModeActive())
+        {
+            StartCoroutine(CantMoveAnim(-transform.forward));
+            gameManager.audioManager.CantMoveSound();
             yield break;
         }
 

@@ -22,7 +22,7 @@ public class Headbob : MonoBehaviour
         float horizontal = Input.GetAxis("Horizontal");
         float vertical = Input.GetAxis("Vertical");
 
-        Vector3 cSharpConversion = transform.localPosition;
+        Vector3 cSharpConversion = mainCamera.transform.localPosition;
 
         if (!gridMovement.IsMoving)
         {

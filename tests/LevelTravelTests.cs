@@ -252,6 +252,21 @@ public class LevelTravelTests : GameTest
         Assert.Equal(3, Find("PlayerPrefab").GetComponent<GridMovement>().GetFacing());
     }
 
+    [Fact]
+    public void RespawnAtTheBlacksmithFacesTheWayItsStartPointTurns()
+    {
+        NewGame();
+        Run(@"onload level1 new LevelStartPointForRespawn Transform 6 0 12
+            onload level1 set LevelStartPointForRespawn Transform eulerAngles 0,89.8,0
+            call PlayerPrefab/LeftPlayer LeftPlayer Hurt 5000 true
+            call PlayerPrefab/RightPlayer RightPlayer Hurt 5000 true
+            wait 2
+            click RespawnAtBlacksmith
+            wait 2");
+        Assert.Equal(new Vector3(6, 2, 12), Find("PlayerPrefab").transform.position);
+        Assert.Equal(3, Find("PlayerPrefab").GetComponent<GridMovement>().GetFacing());
+    }
+
     // Altar, gem lock and ingredient spot in level1, an exit to level2 and one back.
     const string TwoLevels = @"onload level1 new Altar ClickAltar,BoxCollider -2 0 2
         onload level1 new AltarGlow Transform -2 1 2 parent=Altar

@@ -124,6 +124,18 @@ public class WorldObjectTests : GameTest
     }
 
     [Fact]
+    public void ARelativeSlidingDoorClosesBackWhereItStood()
+    {
+        Level("new Door Door,BoxCollider,AudioSource 0 0 9 tag=door\nset Door Door openType LEVER\n"
+            + "set Door Door openDirection HORIZONTAL_SLIDE_LEFT_RELATIVE\n"
+            + "new Lever DoorLever,BoxCollider,AudioSource 1 0 2 tag=doorLever\nset Lever DoorLever doorGameObject Door");
+        Run("click Lever\nwait 4");
+        Assert.Equal(6.7f, Find("Door").transform.localPosition.z, 3);
+        Run("click Lever\nwait 4");
+        Assert.Equal(9f, Find("Door").transform.localPosition.z, 3);
+    }
+
+    [Fact]
     public void DoorOpensWhenItsListedEnemiesDie()
     {
         Level("new Skeleton1 Skeleton,CapsuleCollider,NavMeshAgent,Animator 3 0 8 tag=enemy\n"

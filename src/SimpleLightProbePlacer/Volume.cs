@@ -1,7 +1,7 @@
 /*
  * A serializable value type that pairs an origin with a size and compares by value. Two volumes
- * are equal when both vectors match under Unity's Vector3 equality, and the operators, both Equals
- * overloads and the hash all go through that one comparison.
+ * are equal when both vectors match exactly (Vector3.Equals, as the hash uses), and the operators,
+ * both Equals overloads and the hash all go through that one comparison.
  */
 using UnityEngine;
 
@@ -34,7 +34,7 @@ namespace SimpleLightProbePlacer
         
         public bool Equals( Volume other )
         {
-            return Origin == other.Origin && Size == other.Size;
+            return Origin.Equals( other.Origin ) && Size.Equals( other.Size );
         }
         
         public override bool Equals( object obj )
