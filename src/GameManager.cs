@@ -3403,19 +3403,19 @@ public class GameManager : MonoBehaviour {
         GridMovement gm = playerPrefab.transform.GetComponent<GridMovement>();
         gm.ClearColliders();
 
-        if (levelStartPointGameObject.transform.eulerAngles.y == 0) {
+        if (Math.Round(levelStartPointGameObject.transform.eulerAngles.y) % 360 == 0) {
             gm.SetFacing((int) GridMovement.DirectionToFace.NORTH);
         }
 
-        if (levelStartPointGameObject.transform.eulerAngles.y == 90) {
+        if (Math.Round(levelStartPointGameObject.transform.eulerAngles.y) == 90) {
             gm.SetFacing((int) GridMovement.DirectionToFace.EAST);
         }
 
-        if (levelStartPointGameObject.transform.eulerAngles.y == 180) {
+        if (Math.Round(levelStartPointGameObject.transform.eulerAngles.y) == 180) {
             gm.SetFacing((int) GridMovement.DirectionToFace.SOUTH);
         }
 
-        if (levelStartPointGameObject.transform.eulerAngles.y == 270) {
+        if (Math.Round(levelStartPointGameObject.transform.eulerAngles.y) == 270) {
             gm.SetFacing((int) GridMovement.DirectionToFace.WEST);
         }
 
@@ -3471,19 +3471,19 @@ public class GameManager : MonoBehaviour {
         GridMovement gm = playerPrefab.transform.GetComponent<GridMovement>();
         gm.ClearColliders();
 
-        if (levelStartPointGameObject.transform.eulerAngles.y == 0) {
+        if (Math.Round(levelStartPointGameObject.transform.eulerAngles.y) % 360 == 0) {
             gm.SetFacing((int) GridMovement.DirectionToFace.NORTH);
         }
 
-        if (levelStartPointGameObject.transform.eulerAngles.y == 90) {
+        if (Math.Round(levelStartPointGameObject.transform.eulerAngles.y) == 90) {
             gm.SetFacing((int) GridMovement.DirectionToFace.EAST);
         }
 
-        if (levelStartPointGameObject.transform.eulerAngles.y == 180) {
+        if (Math.Round(levelStartPointGameObject.transform.eulerAngles.y) == 180) {
             gm.SetFacing((int) GridMovement.DirectionToFace.SOUTH);
         }
 
-        if (levelStartPointGameObject.transform.eulerAngles.y == 270) {
+        if (Math.Round(levelStartPointGameObject.transform.eulerAngles.y) == 270) {
             gm.SetFacing((int) GridMovement.DirectionToFace.WEST);
         }
 

@@ -45,6 +45,7 @@ public class ItemInfoPopupUi : MonoBehaviour, IPointerClickHandler
     public enum ClickSource {Inventory, CharacterSheet, StorageChest, NpcInventory, ForgeResult, LootSelectPanel, SideQuestRewardUi, Compare }
     private ClickSource clickSource;
     private int compareOnGearNumber = 1;
+    private int comparedGearNumber = 1;
 
     public void Init(Item _item, int _slotId, ClickSource _clickSource = ClickSource.Inventory, CharacterSheetManager.PlayerPosition _playerPosition = CharacterSheetManager.PlayerPosition.LEFT)
     {
@@ -52,6 +53,7 @@ public class ItemInfoPopupUi : MonoBehaviour, IPointerClickHandler
         clickSource = _clickSource;
         slotId = _slotId;
         playerPosition = _playerPosition;        
+        comparedGearNumber = 1;
 
         UpdateElements();
     }
@@ -372,6 +374,7 @@ public class ItemInfoPopupUi : MonoBehaviour, IPointerClickHandler
     public void Compare()
     {
         GuiManager.instance.ShowComparePopups(item, compareOnGearNumber);
+        comparedGearNumber = compareOnGearNumber;
 
         if(compareOnGearNumber == 1)
         {
@@ -418,8 +421,7 @@ public class ItemInfoPopupUi : MonoBehaviour, IPointerClickHandler
 
         GameManager.instance.audioManager.UiItemPositionChange();
 
-        // Compare has already turned compareOnGearNumber to the next gear slot: equip into the one compared.
-        CharacterSheetManager.SlotId slotId = GuiManager.instance.GetCharacterSheetSlotId(item.itemType, compareOnGearNumber == 1 ? 2 : 1);
+        CharacterSheetManager.SlotId slotId = GuiManager.instance.GetCharacterSheetSlotId(item.itemType, comparedGearNumber);
         Item equippedItem = GameManager.instance.characterSheetManager.GetItemAtSlot(slotId, playerPosition);
         if(equippedItem == null)
         {

@@ -40,7 +40,7 @@ public class StorageChestManager : MonoBehaviour
         {
             if (kv.Value.IsStackable() && !storage.itemsCount.ContainsKey(kv.Value.id))
             {
-                if (!newItemsToAdd.ContainsKey(kv.Value))
+                if (!newItemsToAdd.Keys.Any(x => x.id == kv.Value.id))
                 {
                     int amount = storage.itemsDictionary.Count(x => x.Value.id == kv.Value.id);
                     newItemsToAdd.Add(kv.Value, amount);

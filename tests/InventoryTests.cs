@@ -91,6 +91,9 @@ public class InventoryTests : GameTest
     {
         StartWithLoot("20002,20002");
         Run("set LeftPlayer LeftPlayer stat.level 2\ndrag " + Slot + "2/Image LeftSheet/Ring1Slot");
+        // Without a Compare, too, the ring goes to the first ring slot.
+        Run("click " + Slot + "3/Image\ncall itemInfoPopupInventory ItemInfoPopupUi EquipLeft\nwait 1");
+        Assert.Null(Equipped(CharacterSheetManager.SlotId.RING2, CharacterSheetManager.PlayerPosition.LEFT));
         Item ring = Backpack.itemsDictionary[3];
         Run("click " + Slot + "3/Image\ncall itemInfoPopupInventory ItemInfoPopupUi Compare\ncall itemInfoPopupInventory ItemInfoPopupUi EquipLeft");
         Assert.Same(ring, Equipped(CharacterSheetManager.SlotId.RING1, CharacterSheetManager.PlayerPosition.LEFT));
@@ -195,9 +198,13 @@ public class InventoryTests : GameTest
         Backpack.itemsCount.Remove(7000);
         Backpack.itemsDictionary[5] = GameManager.instance.itemManager.GetItemById(7000);
         Backpack.itemsDictionary[0] = GameManager.instance.itemManager.GetItemById(7000);
+        Inventory storage = StorageChestManager.instance.storage;
+        storage.itemsDictionary[0] = GameManager.instance.itemManager.GetItemById(7000);
+        storage.itemsDictionary[1] = GameManager.instance.itemManager.GetItemById(7000);
         Run("click CloseInventoryButton\nwait 1\nclick SaveGame\nwait 1\nscene mainMenu\nwait 1\ncall MainMenuManager MainMenuManager Continue\nwait 3");
         Assert.Equal(2, Backpack.itemsCount[7000]);
         Assert.Equal(2, Backpack.itemsDictionary.Count);
+        Assert.Equal(2, StorageChestManager.instance.storage.itemsCount[7000]);
     }
 
     [Fact]
