@@ -523,14 +523,19 @@ public abstract class BaseEnemy : MonoBehaviour
 
         if (skill != null)
         {
-            if (skill.damageType == Skill.DamageType.PHYSICAL && resistancePhysical > 0)
+            if (skill.damageType == Skill.DamageType.PHYSICAL && resistancePhysical != 0)
             {
                 resistDamage = damage * (resistancePhysical / 100);
             }
 
-            if (skill.damageType == Skill.DamageType.FIRE && resistanceFire > 0)
+            if (skill.damageType == Skill.DamageType.FIRE && resistanceFire != 0)
             {
                 resistDamage = damage * (resistanceFire / 100);
+            }
+
+            if (skill.damageType == Skill.DamageType.AIR && resistanceAir != 0)
+            {
+                resistDamage = damage * (resistanceAir / 100);
             }
 
             actualDamage = damage - resistDamage;
@@ -851,7 +856,7 @@ public abstract class BaseEnemy : MonoBehaviour
 
     int GetDropLevel()
     {
-        int _dropLevel = Random.Range(localEnemyData.baseDropLevel - 1, localEnemyData.baseDropLevel + 1);
+        int _dropLevel = Random.Range(localEnemyData.baseDropLevel - 1, localEnemyData.baseDropLevel + 2);
         if (_dropLevel < 1)
         {
             _dropLevel = 1;

@@ -69,6 +69,8 @@ public abstract class BasePlayerManager : MonoBehaviour
 
     public bool isBlocking;
 
+    protected Coroutine regenManaCoroutine;
+
     public String playerPosition;
 
     public float lastStatusEffectUpdate;
@@ -197,6 +199,9 @@ public abstract class BasePlayerManager : MonoBehaviour
             AddMana(stat.maxManaPoints);
             UpdateHealthBar();
             UpdateManaBar();
+
+            // one award may cross several levels
+            HandleLevelUp();
         }
     }
 
@@ -418,7 +423,7 @@ public abstract class BasePlayerManager : MonoBehaviour
         this.gameManager.PlayerIsDead();
         this.skullImage.enabled = true;
 
-        this.gameManager.StopCoroutine(RegenMana());
+        this.gameManager.StopCoroutine(regenManaCoroutine);
 
         Analytics.CustomEvent("PlayerDiedAt" + SceneManager.GetActiveScene().name, new Dictionary<string, object>
             {
@@ -437,7 +442,7 @@ public abstract class BasePlayerManager : MonoBehaviour
     {
         if (IsDead())
         {
-            gameManager.StartCoroutine(RegenMana());
+            regenManaCoroutine = gameManager.StartCoroutine(RegenMana());
             skullImage.enabled = false;
             stat.healthPoints = stat.maxHealthPoints / 3;
             stat.manaPoints = stat.maxManaPoints / 3;
@@ -458,7 +463,7 @@ public abstract class BasePlayerManager : MonoBehaviour
 
     public void Respawn()
     {
-        this.gameManager.StartCoroutine(RegenMana());
+        regenManaCoroutine = this.gameManager.StartCoroutine(RegenMana());
         this.skullImage.enabled = false;
         this.stat.healthPoints = this.stat.maxHealthPoints;
         this.stat.manaPoints = this.stat.maxManaPoints;

@@ -17,14 +17,14 @@ public class Defy : Skill
         buffLenghtInSeconds = 10;
         skillType = SkillType.Buff;
         statModifiers["power"] = 0.3f;
-        statModifiers["dexterity"] = 0.3f;
+        statModifiers["dexterity"] = 0.2f;
     }
 
     protected override void DoRun()
     {
         if (IsSilenced())
         {
-            FloatingTextManager.instance.ShowText("Dynamic/You are silenced!", 1.5f);
+            FloatingTextManager.instance.ShowText(LocalizationManager.GetTranslation("Dynamic/You are silenced!"), 1.5f);
             gameManager.AddChatLine(LocalizationManager.GetTranslation("Dynamic/You are silenced!"));
             return;
         }

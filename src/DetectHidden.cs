@@ -24,7 +24,7 @@ public class DetectHidden : Skill
     protected override void DoRun()
     {
         if (this.IsSilenced()) {
-            FloatingTextManager.instance.ShowText("Dynamic/You are silenced!", 1.5f);
+            FloatingTextManager.instance.ShowText(LocalizationManager.GetTranslation("Dynamic/You are silenced!"), 1.5f);
             gameManager.AddChatLine(LocalizationManager.GetTranslation("Dynamic/You are silenced!"));
             return;
         }

@@ -25,7 +25,7 @@ public class Dream : Skill
     {
         if (IsSilenced())
         {
-            FloatingTextManager.instance.ShowText("Dynamic/You are silenced!", 1.5f);
+            FloatingTextManager.instance.ShowText(LocalizationManager.GetTranslation("Dynamic/You are silenced!"), 1.5f);
             gameManager.AddChatLine(LocalizationManager.GetTranslation("Dynamic/You are silenced!"));
             return;
         }

@@ -32,6 +32,6 @@ public class LeftPlayer : BasePlayerManager
         strikeEffectPositionShift = -0.5f;
         strikeEffectRotationShift = -40;
         HideCastBar();
-        gameManager.StartCoroutine(RegenMana());
+        regenManaCoroutine = gameManager.StartCoroutine(RegenMana());
     }
 }

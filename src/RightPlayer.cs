@@ -31,6 +31,6 @@ public class RightPlayer : BasePlayerManager
         strikeEffectPositionShift = 0.5f;
         strikeEffectRotationShift = 40;
         HideCastBar();
-        gameManager.StartCoroutine(RegenMana());
+        regenManaCoroutine = gameManager.StartCoroutine(RegenMana());
     }
 }

@@ -52,6 +52,7 @@ public class SpiderBoss : BaseEnemy
         gameManager.UpdateEnemyInfoPanel(this);
 
         transform.DOScale(1.9f, 2f).OnComplete(() => effect01.GetComponent<ParticleSystem>().Stop());
+        ActivateHealthEventEnemies(activateEnemiesOnHealth50);
     }
 
     public override void Health75Event()

@@ -115,8 +115,7 @@ public class JournalTests : GameTest
         }
         Run("scene level1\nwait 1");
         prepare?.Invoke();
-        for (int i = 0; i < 3; i++)
-            Run("call LeftPlayer LeftPlayer AddXp 2000\ncall RightPlayer RightPlayer AddXp 2000");
+        Run("call LeftPlayer LeftPlayer AddXp 200\ncall RightPlayer RightPlayer AddXp 200");
         return Run("click ButtonQuest\nclick DailyDungeonsTabButton\nwait 1.2\nshow timerText");
     }
 

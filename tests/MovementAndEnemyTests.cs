@@ -150,6 +150,12 @@ public class MovementAndEnemyTests : GameTest
         before = Left.stat.manaPoints;
         Run("wait 10");
         Assert.InRange(Left.stat.manaPoints - before, gain - 1f, gain + 1f);
+
+        // Raised at once, within the same regeneration tick.
+        Run("call LeftPlayer LeftPlayer Hurt 500\ncall LeftPlayer LeftPlayer Resurrect");
+        before = Left.stat.manaPoints;
+        Run("wait 10");
+        Assert.InRange(Left.stat.manaPoints - before, gain - 1f, gain + 1f);
     }
 
     [Fact]
@@ -245,6 +251,19 @@ public class MovementAndEnemyTests : GameTest
         Assert.Contains("Obsidian Golem is dead", chat);
         Assert.True(add75.GetComponent<BaseEnemy>().isDead);
         Assert.True(add25.GetComponent<BaseEnemy>().isDead);
+    }
+
+    [Fact]
+    public void SpiderBossCallsItsAddsAtHalfHealth()
+    {
+        Level();
+        Enemy("Boss", "SpiderBoss", 0, 40, 1000);
+        Enemy("Add50", "Spider", 10, 40, 100);
+        GameObject add50 = Find("Add50");
+        Run("set Boss SpiderBoss isBoss True\nset Boss SpiderBoss activateEnemiesOnHealth50 Add50\ncall Add50 GameObject SetActive False");
+        Run("call Boss SpiderBoss Hurt 600 null\nwait 2.5");
+        Assert.True(Find("Boss").GetComponent<SpiderBoss>().isHalfHealthEventTriggered);
+        Assert.True(add50.activeSelf);
     }
 
     [Fact]
