@@ -154,7 +154,7 @@ public class Chest : MonoBehaviour
         {
             if (isRandom)
             {
-                if (IsDropSomething() && generatedItems == null)
+                if (generatedItems == null && IsDropSomething())
                 {
                     if (forceDropRarity)
                     {

@@ -292,11 +292,9 @@ public class MagicForgeManager : MonoBehaviour
         GameManager.instance.audioManager.UiCommonClick();
         forgeInputs.ForEach(item => item.Reset());
         int itemsInInventory = 0;
-        List<int> countedItemIds = new List<int>();
         foreach (int itemId in selectedRecipe.requiredItemIds)
         {
-            countedItemIds.Add(itemId);
-            if (GameManager.instance.inventoryManager.inventory.GetItemCount(itemId) >= countedItemIds.FindAll(id => id == itemId).Count)
+            if (GameManager.instance.inventoryManager.inventory.GetItemCount(itemId) >= selectedRecipe.requiredItemIds.FindAll(id => id == itemId).Count)
             {
                 itemsInInventory++;
             }
