@@ -111,7 +111,6 @@ public class CellInstance
     /// </summary>
     public static CellInstance Copy(CellInstance other)
     {
-        CellInstance copy = new CellInstance(other.type, other.dir);
-        return copy;
+        return new CellInstance(other.type, other.dir);
     }
 }
