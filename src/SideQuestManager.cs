@@ -386,8 +386,7 @@ public class SideQuestManager {
     }
 
     public SideQuest GetById(int id) {
-        SideQuest _quest = sideQuests.Find(item => item.id == id);
-        return _quest;
+        return sideQuests.Find(item => item.id == id);
     }
 
     public List<SideQuest> GetAll() {
