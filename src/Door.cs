@@ -175,10 +175,9 @@ public class Door : MonoBehaviour
 
         if (analyticsType == "ChallengeLevelCompleted")
         {
-            string customEvent = "ChallengeLevelCompleted";
             Dictionary<string, object> datas = new Dictionary<string, object>();
             datas.Add("level", analyticsData);
-            Analytics.CustomEvent(customEvent, datas);
+            Analytics.CustomEvent("ChallengeLevelCompleted", datas);
         }
 
         PlayOpenSound();
