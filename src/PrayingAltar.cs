@@ -262,15 +262,15 @@ public class PrayingAltar : MonoBehaviour
         Transform enemyParent = GameObject.Find("Enemies").transform;
 
         List<Item> possiblesWeapons = new List<Item>();
-        Item leftRightWeapon = GameManager.instance.characterSheetManager.GetEquippedWeapon(CharacterSheetManager.PlayerPosition.LEFT);
-        Item rightRightWeapon = GameManager.instance.characterSheetManager.GetEquippedWeapon(CharacterSheetManager.PlayerPosition.RIGHT);
-        if (leftRightWeapon != null)
+        Item leftWeapon = GameManager.instance.characterSheetManager.GetEquippedWeapon(CharacterSheetManager.PlayerPosition.LEFT);
+        Item rightWeapon = GameManager.instance.characterSheetManager.GetEquippedWeapon(CharacterSheetManager.PlayerPosition.RIGHT);
+        if (leftWeapon != null)
         {
-            possiblesWeapons.Add(leftRightWeapon);
+            possiblesWeapons.Add(leftWeapon);
         }
-        if (rightRightWeapon != null)
+        if (rightWeapon != null)
         {
-            possiblesWeapons.Add(rightRightWeapon);
+            possiblesWeapons.Add(rightWeapon);
         }
         if (GameManager.instance.inventoryManager.inventory.itemsDictionary.Count > 0)
         {
