@@ -214,15 +214,15 @@ public class PrayingAltar : MonoBehaviour
         {
             // If the inventory refuses the item, Drop returns false before the cooldown starts, so
             // the altar stays usable.
-            bool itemSucessfuldAdded = GameManager.instance.inventoryManager.AddItemById(30001);
+            bool itemSuccessfullyAdded = GameManager.instance.inventoryManager.AddItemById(30001);
 
-            if (!itemSucessfuldAdded) return false;
+            if (!itemSuccessfullyAdded) return false;
             AudioManager.instance.PlayAltarBlessingReceived();
         }
         else if (statusEffectsToGive[indexOfRequiredItemType] == "TierRune")
         {
-            bool itemSucessfuldAdded = GameManager.instance.inventoryManager.AddItemById(30002);
-            if (!itemSucessfuldAdded) return false;
+            bool itemSuccessfullyAdded = GameManager.instance.inventoryManager.AddItemById(30002);
+            if (!itemSuccessfullyAdded) return false;
             AudioManager.instance.PlayAltarBlessingReceived();
         }
         else if (statusEffectsToGive[indexOfRequiredItemType] == "SummonEnemies")
@@ -261,28 +261,28 @@ public class PrayingAltar : MonoBehaviour
         // Requires a scene object named "Enemies" to act as the parent of spawned enemies.
         Transform enemyParent = GameObject.Find("Enemies").transform;
 
-        List<Item> possiblesWeapons = new List<Item>();
+        List<Item> possibleWeapons = new List<Item>();
         Item leftWeapon = GameManager.instance.characterSheetManager.GetEquippedWeapon(CharacterSheetManager.PlayerPosition.LEFT);
         Item rightWeapon = GameManager.instance.characterSheetManager.GetEquippedWeapon(CharacterSheetManager.PlayerPosition.RIGHT);
         if (leftWeapon != null)
         {
-            possiblesWeapons.Add(leftWeapon);
+            possibleWeapons.Add(leftWeapon);
         }
         if (rightWeapon != null)
         {
-            possiblesWeapons.Add(rightWeapon);
+            possibleWeapons.Add(rightWeapon);
         }
         if (GameManager.instance.inventoryManager.inventory.itemsDictionary.Count > 0)
         {
-            possiblesWeapons.AddRange(GameManager.instance.inventoryManager.GetAllWeaponsAsList());
+            possibleWeapons.AddRange(GameManager.instance.inventoryManager.GetAllWeaponsAsList());
         }
 
         // Enemy health scales with the strongest weapon among the equipped and inventory weapons.
         // With no weapon, or a maximum of 0, it falls back to 100.
         float maxWeaponDamage = 0;
-        if (possiblesWeapons.Count > 0)
+        if (possibleWeapons.Count > 0)
         {
-            maxWeaponDamage = possiblesWeapons.Max(w => w.damageMax);
+            maxWeaponDamage = possibleWeapons.Max(w => w.damageMax);
         }
         if (maxWeaponDamage == 0)
         {
