@@ -67,7 +67,7 @@ public class PrayingAltar : MonoBehaviour
     {
         // Subscribes to the static death event, so every enemy death in the game reaches
         // EnemyDead, not only summoned ones.
-        BaseEnemy.enemyDeadEvent += new Action<BaseEnemy>(EnemyDead);
+        BaseEnemy.enemyDeadEvent += EnemyDead;
     }
 
     // just used for the summon enemies status
