@@ -769,28 +769,28 @@ public class GridMovement : MonoBehaviour
             FloatingTextManager.instance.ShowText("You feel something...", 1.5f);
         }
 
-        LocalTeleport tel = GetLocalTeleport();
-        if (tel != null && tel.destination != null)
+        LocalTeleport localTeleport = GetLocalTeleport();
+        if (localTeleport != null && localTeleport.destination != null)
         {
             AudioManager.instance.PlayLocalTeleport();
-            Vector3 destinationWithNoYChange = new Vector3(tel.destination.transform.position.x, transform.position.y, tel.destination.transform.position.z);
+            Vector3 destinationWithNoYChange = new Vector3(localTeleport.destination.transform.position.x, transform.position.y, localTeleport.destination.transform.position.z);
             transform.position = destinationWithNoYChange;
 
-            transform.rotation = tel.destination.transform.rotation;
+            transform.rotation = localTeleport.destination.transform.rotation;
 
-            if (Math.Round(tel.destination.transform.eulerAngles.y) == 0)
+            if (Math.Round(localTeleport.destination.transform.eulerAngles.y) == 0)
             {
                 SetFacing(2);
             }
-            if (Math.Round(tel.destination.transform.eulerAngles.y) == 90)
+            if (Math.Round(localTeleport.destination.transform.eulerAngles.y) == 90)
             {
                 SetFacing(3);
             }
-            if (Math.Round(tel.destination.transform.eulerAngles.y) == 180)
+            if (Math.Round(localTeleport.destination.transform.eulerAngles.y) == 180)
             {
                 SetFacing(0);
             }
-            if (Math.Round(tel.destination.transform.eulerAngles.y) == 270)
+            if (Math.Round(localTeleport.destination.transform.eulerAngles.y) == 270)
             {
                 SetFacing(1);
             }
@@ -858,8 +858,8 @@ public class GridMovement : MonoBehaviour
         Collider[] colliders = Physics.OverlapSphere(transform.position, 3);
         foreach (Collider collider in colliders)
         {
-            SecretDoor sd = collider.gameObject.GetComponent<SecretDoor>();
-            if (sd != null && !sd.secretDoorData.isOpened)
+            SecretDoor secretDoor = collider.gameObject.GetComponent<SecretDoor>();
+            if (secretDoor != null && !secretDoor.secretDoorData.isOpened)
             {
                 return true;
             }
