@@ -112,11 +112,11 @@ public class DoorLever : MonoBehaviour
 
             List<BaseEnemy> enemies = new List<BaseEnemy>();
 
-            foreach (Transform trans in spawnEnemyPoints)
+            foreach (Transform spawnPoint in spawnEnemyPoints)
             {
                 var enemy = Object.Instantiate(enemiesToSpawn[Random.Range(0,enemiesToSpawn.Count)], parent);
                 enemy.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = false;
-                enemy.transform.position = trans.position;
+                enemy.transform.position = spawnPoint.position;
                 enemy.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = true;
 
                 if (isTheSpawnedEnemiesForDailyDungeon)
