@@ -22,7 +22,7 @@ public class Headbob : MonoBehaviour
         float horizontal = Input.GetAxis("Horizontal");
         float vertical = Input.GetAxis("Vertical");
 
-        Vector3 cSharpConversion = mainCamera.transform.localPosition;
+        Vector3 cameraPosition = mainCamera.transform.localPosition;
 
         if (!gridMovement.IsMoving)
         {
@@ -43,13 +43,13 @@ public class Headbob : MonoBehaviour
             float totalAxes = Mathf.Abs(horizontal) + Mathf.Abs(vertical);
             totalAxes = Mathf.Clamp(totalAxes, 0.0f, 1.0f);
             translateChange = totalAxes * translateChange;
-            cSharpConversion.y = midpoint + translateChange;
+            cameraPosition.y = midpoint + translateChange;
         }
         else
         {
-            cSharpConversion.y = midpoint;
+            cameraPosition.y = midpoint;
         }
 
-        mainCamera.transform.localPosition = cSharpConversion;
+        mainCamera.transform.localPosition = cameraPosition;
     }
 }
