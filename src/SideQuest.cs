@@ -32,8 +32,8 @@ public class SideQuest {
     public List<SideQuestGoal> goals = new List<SideQuestGoal>();
 
     public string GetNextAcceptableTime() {
-        TimeSpan date = lastCompletedDateTime.AddMinutes(minutesBetweenRepeat) - TimeCheatPrevention.GetDateTimeUTC().ToLocalTime();
-        return string.Format("{0:D2}:{1:D2}:{2:D2}", date.Hours, date.Minutes, date.Seconds);
+        TimeSpan timeLeft = lastCompletedDateTime.AddMinutes(minutesBetweenRepeat) - TimeCheatPrevention.GetDateTimeUTC().ToLocalTime();
+        return string.Format("{0:D2}:{1:D2}:{2:D2}", timeLeft.Hours, timeLeft.Minutes, timeLeft.Seconds);
     }
 
     public bool isGoalsReached() {
