@@ -472,7 +472,7 @@ public abstract class BasePlayerManager : MonoBehaviour
         DispelCasted(10);
     }
 
-    public Boolean LearAbility(int abilityId)
+    public Boolean LearnAbility(int abilityId)
     {
         if (!this.stat.learnedAbilities.ContainsKey(abilityId))
         {

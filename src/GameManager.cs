@@ -3250,7 +3250,7 @@ public class GameManager : MonoBehaviour {
         button.onClick.AddListener(() => {
             audioManager.UiCommonClick();
 
-            if (playerManager.LearAbility(skill.id)) {
+            if (playerManager.LearnAbility(skill.id)) {
                 Transform abilityElement = button.gameObject.transform.parent;
                 abilityElement.Find("Icon").GetComponent<Image>().color = new Vector4(1f, 1f, 1f, 1f);
                 abilityElement.Find("Icon").GetComponent<SkillDraggable>().SetDraggable(true);

@@ -464,8 +464,8 @@ public static class SaveManager
 				gameManager.skillManager.AddSkillToFound(i);
 				gameManager.leftPlayerManager.stat.unusedAbilityPoints = 16;
 				gameManager.rightPlayerManager.stat.unusedAbilityPoints = 16;
-				gameManager.leftPlayerManager.LearAbility(i);
-				gameManager.rightPlayerManager.LearAbility(i);
+				gameManager.leftPlayerManager.LearnAbility(i);
+				gameManager.rightPlayerManager.LearnAbility(i);
 			}
 			gameManager.leftPlayerManager.stat.xp = 45000;
 			gameManager.leftPlayerManager.stat.level = 12;
