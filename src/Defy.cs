@@ -14,7 +14,7 @@ public class Defy : Skill
         cooldownInSeconds = 30;
         manaCost = 10;
         castTime = 0;
-        buffLenghtInSeconds = 10;
+        buffLengthInSeconds = 10;
         skillType = SkillType.Buff;
         statModifiers["power"] = 0.3f;
         statModifiers["dexterity"] = 0.2f;

@@ -14,7 +14,7 @@ public class DetectHidden : Skill
         type = "buff";
         manaCost = 60;
         castTime = 0;
-        buffLenghtInSeconds = 70;
+        buffLengthInSeconds = 70;
         skillType = SkillType.Buff;
 
         requiredLevel = 7;

@@ -14,7 +14,7 @@ public class Dream : Skill
         cooldownInSeconds = 0;
         manaCost = 0;
         castTime = 0;
-        buffLenghtInSeconds = 0;
+        buffLengthInSeconds = 0;
         skillType = SkillType.Passive;
         statModifiers["luck"] = 1.3f;
         requiredLevel = 3;

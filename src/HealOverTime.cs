@@ -17,7 +17,7 @@ public class HealOverTime : Skill
         type = "buff";
         manaCost = 45f;
         castTime = 1.2f;
-        buffLenghtInSeconds = 30f;
+        buffLengthInSeconds = 30f;
         skillType = SkillType.Buff;
         requiredLevel = 7;
         this.maxLevel = 8;

@@ -28,7 +28,7 @@ public class Skill
     public int requiredLevel = 1;
     public int maxLevel = 5;
     public int currentLevel;
-    public float buffLenghtInSeconds;
+    public float buffLengthInSeconds;
     public DamageType damageType;
     public SkillType skillType;
     public Dictionary<string, float> statModifiers = new Dictionary<string, float>();
@@ -86,7 +86,7 @@ public class Skill
 
     public virtual float GetBuffLengthInSeconds()
     {
-        return buffLenghtInSeconds;
+        return buffLengthInSeconds;
     }
 
     /// <summary>

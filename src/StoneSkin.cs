@@ -13,7 +13,7 @@ public class StoneSkin : Skill
         type = "buff";
         manaCost = 30f;
         castTime = 0f;
-        buffLenghtInSeconds = 30f;
+        buffLengthInSeconds = 30f;
         skillType = SkillType.Buff;
         requiredLevel = 1;
     }

@@ -15,7 +15,7 @@ public class UnholyMight : Skill
         type = "buff";
         manaCost = 16f;
         castTime = 0f;
-        buffLenghtInSeconds = 15f;
+        buffLengthInSeconds = 15f;
         skillType = SkillType.Buff;
         requiredLevel = 1;
         maxLevel = 8;
