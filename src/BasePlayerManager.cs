@@ -583,11 +583,11 @@ public abstract class BasePlayerManager : MonoBehaviour
 
     public float GetAdditionalDropChance()
     {
-        var _dropChanceStatusEffact = this.activeStatusEffects.Find(x => x.className == "DropChance");
+        var _dropChanceStatusEffect = this.activeStatusEffects.Find(x => x.className == "DropChance");
 
-        if (_dropChanceStatusEffact != null)
+        if (_dropChanceStatusEffect != null)
         {
-            return _dropChanceStatusEffact.damageAmountPercentage;
+            return _dropChanceStatusEffect.damageAmountPercentage;
         }
 
 
