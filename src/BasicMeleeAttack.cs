@@ -68,15 +68,15 @@ public class BasicMeleeAttack : Skill
 
         if (this.IsHit())
         {
-            float damge = GetDamage();
+            float damage = GetDamage();
             bool critical = this.IsCritical();
             
             if (critical)
             {
-                damge = damge * (this.GetCriticalHitDamageInPercentage() / 100);
+                damage = damage * (this.GetCriticalHitDamageInPercentage() / 100);
             }
 
-            bool hit = gameManager.DealDamageToClosestEnemyInRange(damge, this.casterPlayerTransform, this, critical);
+            bool hit = gameManager.DealDamageToClosestEnemyInRange(damage, this.casterPlayerTransform, this, critical);
             if (hit){
                 gameManager.audioManager.PlayerBasicAttack(playerPosition);
             } else {
