@@ -54,14 +54,14 @@ public class BlindSkill : Skill
 
         gameManager.audioManager.SkillSound(id, playerPosition);
 
-        BaseEnemy enemey = gameManager.GetClosestEnemy(this.casterPlayerTransform);
-        if (enemey != null)
+        BaseEnemy enemy = gameManager.GetClosestEnemy(this.casterPlayerTransform);
+        if (enemy != null)
         {
             BaseStatusEffect blind = new Blind();
             blind.remainingTime = GetDamageModifierForAbilityLevel();
 
-            bool successfulyPlaced = enemey.AddNegativeStatusEffect(blind);
-            if (!successfulyPlaced)
+            bool successfullyPlaced = enemy.AddNegativeStatusEffect(blind);
+            if (!successfullyPlaced)
             {
                 FloatingTextManager.instance.ShowText(LocalizationManager.GetTranslation("Dynamic/Resisted") + ": " + LocalizationManager.GetTranslation("Skill/BlindSkill"), 1.5f);
             }
