@@ -20,7 +20,7 @@ public class BlindSkill : Skill
     }
 
 
-    private int GetDamageModifierForAbilityLevel()
+    private int GetDurationForAbilityLevel()
     {
         int abilityLevel = GetAbilityLevel();
 
@@ -58,7 +58,7 @@ public class BlindSkill : Skill
         if (enemy != null)
         {
             BaseStatusEffect blind = new Blind();
-            blind.remainingTime = GetDamageModifierForAbilityLevel();
+            blind.remainingTime = GetDurationForAbilityLevel();
 
             bool successfullyPlaced = enemy.AddNegativeStatusEffect(blind);
             if (!successfullyPlaced)

@@ -16,7 +16,7 @@ public class HasteSkill : Skill
         maxLevel = 3;
     }
 
-    private int GetDamageModifierForAbilityLevel()
+    private int GetDurationForAbilityLevel()
     {
         int abilityLevel = GetAbilityLevel();
         if (abilityLevel == 1) { return 20; }
@@ -46,7 +46,7 @@ public class HasteSkill : Skill
 gameManager.audioManager.SkillSound(id, playerPosition);
 
 BaseStatusEffect statusEffect = new Haste();
-statusEffect.remainingTime = (float)GetDamageModifierForAbilityLevel();
+statusEffect.remainingTime = GetDurationForAbilityLevel();
 
 if (playerPosition == ("left")) { gameManager.leftPlayerManager.activeStatusEffects.Add(statusEffect); statusEffect.SetToPlayer(gameManager.leftPlayerManager); }
 else { gameManager.rightPlayerManager.activeStatusEffects.Add(statusEffect); statusEffect.SetToPlayer(gameManager.rightPlayerManager); }

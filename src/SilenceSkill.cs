@@ -16,7 +16,7 @@ public class SilenceSkill : Skill
         maxLevel = 3;
     }
 
-    private int GetDamageModifierForAbilityLevel()
+    private int GetDurationForAbilityLevel()
     {
         int abilityLevel = GetAbilityLevel();
         if (abilityLevel == 1) { return 25; }
@@ -48,7 +48,7 @@ public class SilenceSkill : Skill
             if (closestEnemy != null)
             {                
                 BaseStatusEffect statusEffect = new Silence();
-                statusEffect.remainingTime = GetDamageModifierForAbilityLevel();
+                statusEffect.remainingTime = GetDurationForAbilityLevel();
 
                 var canStack = closestEnemy.AddNegativeStatusEffect(statusEffect);
                 if (!canStack)
