@@ -43,15 +43,15 @@ public class HasteSkill : Skill
         }
         else
         {
-gameManager.audioManager.SkillSound(id, playerPosition);
+            gameManager.audioManager.SkillSound(id, playerPosition);
 
-BaseStatusEffect statusEffect = new Haste();
-statusEffect.remainingTime = GetDurationForAbilityLevel();
+            BaseStatusEffect statusEffect = new Haste();
+            statusEffect.remainingTime = GetDurationForAbilityLevel();
 
-if (playerPosition == ("left")) { gameManager.leftPlayerManager.activeStatusEffects.Add(statusEffect); statusEffect.SetToPlayer(gameManager.leftPlayerManager); }
-else { gameManager.rightPlayerManager.activeStatusEffects.Add(statusEffect); statusEffect.SetToPlayer(gameManager.rightPlayerManager); }
-}
-}
+            if (playerPosition == "left") { gameManager.leftPlayerManager.activeStatusEffects.Add(statusEffect); statusEffect.SetToPlayer(gameManager.leftPlayerManager); }
+            else { gameManager.rightPlayerManager.activeStatusEffects.Add(statusEffect); statusEffect.SetToPlayer(gameManager.rightPlayerManager); }
+        }
+    }
 
     public override void StartCasting(string playerPosition)
     {
