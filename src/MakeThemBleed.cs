@@ -52,8 +52,8 @@ public class MakeThemBleed : Skill
                 Item weapon = GetEquippedWeapon();
                 BaseStatusEffect statusEffect = new Bleeding();
                 statusEffect.damageAmount = weapon != null ? weapon.damageMin / 6.5f : 0f;
-                var canStack = closestEnemy.AddNegativeStatusEffect(statusEffect);
-                if (!canStack)
+                var successfullyPlaced = closestEnemy.AddNegativeStatusEffect(statusEffect);
+                if (!successfullyPlaced)
                 {
                     FloatingTextManager.instance.ShowText(I2.Loc.LocalizationManager.GetTranslation("Dynamic/Resisted") + ": " + I2.Loc.LocalizationManager.GetTranslation("Skill/MakeThemBleed"), 1.5f);
                 }

@@ -50,8 +50,8 @@ public class SilenceSkill : Skill
                 BaseStatusEffect statusEffect = new Silence();
                 statusEffect.remainingTime = GetDurationForAbilityLevel();
 
-                var canStack = closestEnemy.AddNegativeStatusEffect(statusEffect);
-                if (!canStack)
+                var successfullyPlaced = closestEnemy.AddNegativeStatusEffect(statusEffect);
+                if (!successfullyPlaced)
                 {
                     FloatingTextManager.instance.ShowText(I2.Loc.LocalizationManager.GetTranslation("Dynamic/Resisted") + ": " + I2.Loc.LocalizationManager.GetTranslation("Skill/SilenceSkill"), 1.5f);
                 }
