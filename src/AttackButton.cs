@@ -233,13 +233,12 @@ public class AttackButton : MonoBehaviour
 			return;
 		}
 		skill.isInterrupted = false;
-		bool flag = false;
-		flag = ((!(playerPosition == "left")) ? GameManager.instance.rightPlayerManager.IsHasted() : GameManager.instance.leftPlayerManager.IsHasted());
+		bool isHasted = playerPosition == "left" ? GameManager.instance.leftPlayerManager.IsHasted() : GameManager.instance.rightPlayerManager.IsHasted();
 		if (ConsumableBuffManager.instance.IsHastePotionActive())
 		{
 			remainingCooldown = skill.cooldownInSeconds / 2f;
 		}
-		else if (flag)
+		else if (isHasted)
 		{
 			remainingCooldown = skill.cooldownInSeconds / 1.3f;
 		}
