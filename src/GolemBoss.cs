@@ -38,7 +38,7 @@ public class GolemBoss : BaseEnemy
 
     public override void SetupAfterStart()
     {
-        List<Item> leftPlayerWeapons = new List<Item>();
+        List<Item> playerWeapons = new List<Item>();
 
         Item rightEquippedWeapon = GameManager.instance.characterSheetManager.GetEquippedWeapon(CharacterSheetManager.PlayerPosition.RIGHT);
 
@@ -46,23 +46,23 @@ public class GolemBoss : BaseEnemy
 
         if (rightEquippedWeapon != null)
         {
-            leftPlayerWeapons.Add(rightEquippedWeapon);
+            playerWeapons.Add(rightEquippedWeapon);
         }
 
         if (leftEquippedWeapon != null)
         {
-            leftPlayerWeapons.Add(leftEquippedWeapon);
+            playerWeapons.Add(leftEquippedWeapon);
         }
 
         if (GameManager.instance.inventoryManager.inventory.itemsDictionary.Count > 0)
         {
-            leftPlayerWeapons.AddRange(GameManager.instance.inventoryManager.GetAllWeaponsAsList());
+            playerWeapons.AddRange(GameManager.instance.inventoryManager.GetAllWeaponsAsList());
         }
 
         float highestDmg = 0;
-        if (leftPlayerWeapons.Count > 0)
+        if (playerWeapons.Count > 0)
         {
-            highestDmg = leftPlayerWeapons.Max(w => w.damageMax);
+            highestDmg = playerWeapons.Max(w => w.damageMax);
         }
         if (highestDmg == 0) highestDmg = 100;
         localEnemyData.baseHp = highestDmg * 50f;

@@ -39,7 +39,7 @@ public class GolemBossWater : BaseEnemy
 
     public override void SetupAfterStart()
     {
-        List<Item> leftPlayerWeapons = new List<Item>();
+        List<Item> playerWeapons = new List<Item>();
 
         Item rightEquippedWeapon = GameManager.instance.characterSheetManager.GetEquippedWeapon(CharacterSheetManager.PlayerPosition.RIGHT);
 
@@ -47,23 +47,23 @@ public class GolemBossWater : BaseEnemy
 
         if (rightEquippedWeapon != null)
         {
-            leftPlayerWeapons.Add(rightEquippedWeapon);
+            playerWeapons.Add(rightEquippedWeapon);
         }
 
         if (leftEquippedWeapon != null)
         {
-            leftPlayerWeapons.Add(leftEquippedWeapon);
+            playerWeapons.Add(leftEquippedWeapon);
         }
 
         if (GameManager.instance.inventoryManager.inventory.itemsDictionary.Count > 0)
         {
-            leftPlayerWeapons.AddRange(GameManager.instance.inventoryManager.GetAllWeaponsAsList());
+            playerWeapons.AddRange(GameManager.instance.inventoryManager.GetAllWeaponsAsList());
         }
 
         float highestDmg = 0;
-        if (leftPlayerWeapons.Count > 0)
+        if (playerWeapons.Count > 0)
         {
-            highestDmg = leftPlayerWeapons.Max(w => w.damageMax);
+            highestDmg = playerWeapons.Max(w => w.damageMax);
         }
         if (highestDmg == 0) highestDmg = 100;
         localEnemyData.baseHp = highestDmg * 60f;
