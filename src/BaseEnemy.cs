@@ -1251,48 +1251,48 @@ public abstract class BaseEnemy : MonoBehaviour
             // apply effect
             int randomEffectIndex = UnityEngine.Random.Range(0, newStatusEffectsToCast.Count);
 
-            string str2 = newStatusEffectsToCast[randomEffectIndex];
+            string effectName = newStatusEffectsToCast[randomEffectIndex];
 
-            BaseStatusEffect skill = new Bleeding();
+            BaseStatusEffect statusEffect = new Bleeding();
 
             // get skill
-            if (str2 == "Bleeding")
+            if (effectName == "Bleeding")
             {
-                skill = new Bleeding();
-                skill.damageAmountPercentage = statusEffectBleedDamageAmountPercentage;
+                statusEffect = new Bleeding();
+                statusEffect.damageAmountPercentage = statusEffectBleedDamageAmountPercentage;
             }
-            else if (str2 == "Blind")
+            else if (effectName == "Blind")
             {
-                skill = new Blind();
+                statusEffect = new Blind();
             }
-            else if (str2 == "Weak")
+            else if (effectName == "Weak")
             {
-                skill = new Weak();
+                statusEffect = new Weak();
             }
-            else if (str2 == "Curse")
+            else if (effectName == "Curse")
             {
-                skill = new Curse();
+                statusEffect = new Curse();
             }
-            else if (str2 == "Poisoned")
+            else if (effectName == "Poisoned")
             {
-                skill = new Poisoned();
-                skill.damageAmountPercentage = statusEffectPoisionDamageAmountPercentage;
+                statusEffect = new Poisoned();
+                statusEffect.damageAmountPercentage = statusEffectPoisionDamageAmountPercentage;
             }
-            else if (str2 == "Silence")
+            else if (effectName == "Silence")
             {
-                skill = new Silence();
+                statusEffect = new Silence();
             }
 
             // apply skill to player
             if (selectedPlayerString == "left")
             {
-                skill.SetToPlayer(GameManager.instance.leftPlayerManager);
-                GameManager.instance.leftPlayerManager.activeStatusEffects.Add(skill);
+                statusEffect.SetToPlayer(GameManager.instance.leftPlayerManager);
+                GameManager.instance.leftPlayerManager.activeStatusEffects.Add(statusEffect);
             }
             else
             {
-                skill.SetToPlayer(GameManager.instance.rightPlayerManager);
-                GameManager.instance.rightPlayerManager.activeStatusEffects.Add(skill);
+                statusEffect.SetToPlayer(GameManager.instance.rightPlayerManager);
+                GameManager.instance.rightPlayerManager.activeStatusEffects.Add(statusEffect);
             }
 
             gameManager.audioManager.EnemyAttack(skillClips);
