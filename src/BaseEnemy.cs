@@ -90,7 +90,7 @@ public abstract class BaseEnemy : MonoBehaviour
     public float healthPoints = 100;
     public float maxHealthPoints = 100;
 
-    protected CapsuleCollider skeletonCollider;
+    protected CapsuleCollider enemyCollider;
 
     private bool dissolve;
     private float dissolveSpeed = 0.4f;
@@ -144,7 +144,7 @@ public abstract class BaseEnemy : MonoBehaviour
         target = GameObject.Find("PlayerPrefab").gameObject.transform;
         targetForAgent = target.Find("TargetForAgent");
 
-        skeletonCollider = GetComponent<CapsuleCollider>();
+        enemyCollider = GetComponent<CapsuleCollider>();
 
         // placeholder for addition text like Witch, Hag, Mammoth
         fancyName = transform.name;
@@ -835,7 +835,7 @@ public abstract class BaseEnemy : MonoBehaviour
         gameManager.HideEnemyInfoPanel(this);
 
         // removes the collider from the enemy
-        skeletonCollider.center = new Vector3(0, -200, 0);
+        enemyCollider.center = new Vector3(0, -200, 0);
 
         Crashlytics.Log("Die 5");
         gameManager.AddChatLine(String.Format(LocalizationManager.GetTranslation("Dynamic/X is dead"), fancyName));
