@@ -551,17 +551,17 @@ public abstract class BaseEnemy : MonoBehaviour
             healthPoints -= actualDamage;
         }
 
-        string str = String.Empty;
+        string chatLine = String.Empty;
 
         if (isCritical)
         {
-            str = "<color=#00FFF2><size=+5>" + LocalizationManager.GetTranslation("Dynamic/Critical hit!") + "</size></color> ";
+            chatLine = "<color=#00FFF2><size=+5>" + LocalizationManager.GetTranslation("Dynamic/Critical hit!") + "</size></color> ";
         }
 
-        str += String.Format(LocalizationManager.GetTranslation("Dynamic/x took y damage z resisted"),
+        chatLine += String.Format(LocalizationManager.GetTranslation("Dynamic/x took y damage z resisted"),
             fancyName, actualDamage.ToString("0.0"), resistDamage.ToString("0.0"));
 
-        gameManager.AddChatLine(str);
+        gameManager.AddChatLine(chatLine);
 
         if (showInfoPanel)
         {
@@ -574,18 +574,18 @@ public abstract class BaseEnemy : MonoBehaviour
 
         if (gameManager.enemyForInfoPanel == this)
         {
-            string str2 = string.Empty;
+            string damageText = string.Empty;
 
             if (isCritical)
             {
-                str2 = "<color=#00FFF2><size=+5>" + LocalizationManager.GetTranslation("Dynamic/Critical hit!") +
+                damageText = "<color=#00FFF2><size=+5>" + LocalizationManager.GetTranslation("Dynamic/Critical hit!") +
                        "</size></color>\n";
             }
 
-            str2 = str2 + actualDamage.ToString("0.0") + " (" + resistDamage.ToString("0.0") +
+            damageText = damageText + actualDamage.ToString("0.0") + " (" + resistDamage.ToString("0.0") +
                    " " + LocalizationManager.GetTranslation("Dynamic/Resisted") + ")";
 
-            DamageTextManager.instance.ShowDamageText(str2, transform);
+            DamageTextManager.instance.ShowDamageText(damageText, transform);
         }
 
         // bosses never die without triggering half health event before
