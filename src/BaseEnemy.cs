@@ -90,7 +90,7 @@ public abstract class BaseEnemy : MonoBehaviour
     public float healthPoints = 100;
     public float maxHealthPoints = 100;
 
-    protected CapsuleCollider skeletonCollider;
+    protected CapsuleCollider enemyCollider;
 
     private bool dissolve;
     private float dissolveSpeed = 0.4f;
@@ -144,7 +144,7 @@ public abstract class BaseEnemy : MonoBehaviour
         target = GameObject.Find("PlayerPrefab").gameObject.transform;
         targetForAgent = target.Find("TargetForAgent");
 
-        skeletonCollider = GetComponent<CapsuleCollider>();
+        enemyCollider = GetComponent<CapsuleCollider>();
 
         // placeholder for addition text like Witch, Hag, Mammoth
         fancyName = transform.name;
@@ -551,17 +551,17 @@ public abstract class BaseEnemy : MonoBehaviour
             healthPoints -= actualDamage;
         }
 
-        string str = String.Empty;
+        string chatLine = String.Empty;
 
         if (isCritical)
         {
-            str = "<color=#00FFF2><size=+5>" + LocalizationManager.GetTranslation("Dynamic/Critical hit!") + "</size></color> ";
+            chatLine = "<color=#00FFF2><size=+5>" + LocalizationManager.GetTranslation("Dynamic/Critical hit!") + "</size></color> ";
         }
 
-        str += String.Format(LocalizationManager.GetTranslation("Dynamic/x took y damage z resisted"),
+        chatLine += String.Format(LocalizationManager.GetTranslation("Dynamic/x took y damage z resisted"),
             fancyName, actualDamage.ToString("0.0"), resistDamage.ToString("0.0"));
 
-        gameManager.AddChatLine(str);
+        gameManager.AddChatLine(chatLine);
 
         if (showInfoPanel)
         {
@@ -574,18 +574,18 @@ public abstract class BaseEnemy : MonoBehaviour
 
         if (gameManager.enemyForInfoPanel == this)
         {
-            string str2 = string.Empty;
+            string damageText = string.Empty;
 
             if (isCritical)
             {
-                str2 = "<color=#00FFF2><size=+5>" + LocalizationManager.GetTranslation("Dynamic/Critical hit!") +
+                damageText = "<color=#00FFF2><size=+5>" + LocalizationManager.GetTranslation("Dynamic/Critical hit!") +
                        "</size></color>\n";
             }
 
-            str2 = str2 + actualDamage.ToString("0.0") + " (" + resistDamage.ToString("0.0") +
+            damageText = damageText + actualDamage.ToString("0.0") + " (" + resistDamage.ToString("0.0") +
                    " " + LocalizationManager.GetTranslation("Dynamic/Resisted") + ")";
 
-            DamageTextManager.instance.ShowDamageText(str2, transform);
+            DamageTextManager.instance.ShowDamageText(damageText, transform);
         }
 
         // bosses never die without triggering half health event before
@@ -835,7 +835,7 @@ public abstract class BaseEnemy : MonoBehaviour
         gameManager.HideEnemyInfoPanel(this);
 
         // removes the collider from the enemy
-        skeletonCollider.center = new Vector3(0, -200, 0);
+        enemyCollider.center = new Vector3(0, -200, 0);
 
         Crashlytics.Log("Die 5");
         gameManager.AddChatLine(String.Format(LocalizationManager.GetTranslation("Dynamic/X is dead"), fancyName));
@@ -1251,48 +1251,48 @@ public abstract class BaseEnemy : MonoBehaviour
             // apply effect
             int randomEffectIndex = UnityEngine.Random.Range(0, newStatusEffectsToCast.Count);
 
-            string str2 = newStatusEffectsToCast[randomEffectIndex];
+            string effectName = newStatusEffectsToCast[randomEffectIndex];
 
-            BaseStatusEffect skill = new Bleeding();
+            BaseStatusEffect statusEffect = new Bleeding();
 
             // get skill
-            if (str2 == "Bleeding")
+            if (effectName == "Bleeding")
             {
-                skill = new Bleeding();
-                skill.damageAmountPercentage = statusEffectBleedDamageAmountPercentage;
+                statusEffect = new Bleeding();
+                statusEffect.damageAmountPercentage = statusEffectBleedDamageAmountPercentage;
             }
-            else if (str2 == "Blind")
+            else if (effectName == "Blind")
             {
-                skill = new Blind();
+                statusEffect = new Blind();
             }
-            else if (str2 == "Weak")
+            else if (effectName == "Weak")
             {
-                skill = new Weak();
+                statusEffect = new Weak();
             }
-            else if (str2 == "Curse")
+            else if (effectName == "Curse")
             {
-                skill = new Curse();
+                statusEffect = new Curse();
             }
-            else if (str2 == "Poisoned")
+            else if (effectName == "Poisoned")
             {
-                skill = new Poisoned();
-                skill.damageAmountPercentage = statusEffectPoisionDamageAmountPercentage;
+                statusEffect = new Poisoned();
+                statusEffect.damageAmountPercentage = statusEffectPoisionDamageAmountPercentage;
             }
-            else if (str2 == "Silence")
+            else if (effectName == "Silence")
             {
-                skill = new Silence();
+                statusEffect = new Silence();
             }
 
             // apply skill to player
             if (selectedPlayerString == "left")
             {
-                skill.SetToPlayer(GameManager.instance.leftPlayerManager);
-                GameManager.instance.leftPlayerManager.activeStatusEffects.Add(skill);
+                statusEffect.SetToPlayer(GameManager.instance.leftPlayerManager);
+                GameManager.instance.leftPlayerManager.activeStatusEffects.Add(statusEffect);
             }
             else
             {
-                skill.SetToPlayer(GameManager.instance.rightPlayerManager);
-                GameManager.instance.rightPlayerManager.activeStatusEffects.Add(skill);
+                statusEffect.SetToPlayer(GameManager.instance.rightPlayerManager);
+                GameManager.instance.rightPlayerManager.activeStatusEffects.Add(statusEffect);
             }
 
             gameManager.audioManager.EnemyAttack(skillClips);

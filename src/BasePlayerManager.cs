@@ -472,7 +472,7 @@ public abstract class BasePlayerManager : MonoBehaviour
         DispelCasted(10);
     }
 
-    public Boolean LearAbility(int abilityId)
+    public Boolean LearnAbility(int abilityId)
     {
         if (!this.stat.learnedAbilities.ContainsKey(abilityId))
         {
@@ -583,11 +583,11 @@ public abstract class BasePlayerManager : MonoBehaviour
 
     public float GetAdditionalDropChance()
     {
-        var _dropChanceStatusEffact = this.activeStatusEffects.Find(x => x.className == "DropChance");
+        var _dropChanceStatusEffect = this.activeStatusEffects.Find(x => x.className == "DropChance");
 
-        if (_dropChanceStatusEffact != null)
+        if (_dropChanceStatusEffect != null)
         {
-            return _dropChanceStatusEffact.damageAmountPercentage;
+            return _dropChanceStatusEffect.damageAmountPercentage;
         }
 
 

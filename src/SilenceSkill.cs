@@ -16,7 +16,7 @@ public class SilenceSkill : Skill
         maxLevel = 3;
     }
 
-    private int GetDamageModifierForAbilityLevel()
+    private int GetDurationForAbilityLevel()
     {
         int abilityLevel = GetAbilityLevel();
         if (abilityLevel == 1) { return 25; }
@@ -48,10 +48,10 @@ public class SilenceSkill : Skill
             if (closestEnemy != null)
             {                
                 BaseStatusEffect statusEffect = new Silence();
-                statusEffect.remainingTime = GetDamageModifierForAbilityLevel();
+                statusEffect.remainingTime = GetDurationForAbilityLevel();
 
-                var canStack = closestEnemy.AddNegativeStatusEffect(statusEffect);
-                if (!canStack)
+                var successfullyPlaced = closestEnemy.AddNegativeStatusEffect(statusEffect);
+                if (!successfullyPlaced)
                 {
                     FloatingTextManager.instance.ShowText(I2.Loc.LocalizationManager.GetTranslation("Dynamic/Resisted") + ": " + I2.Loc.LocalizationManager.GetTranslation("Skill/SilenceSkill"), 1.5f);
                 }
