@@ -31,7 +31,7 @@ public abstract class BaseMagicForgeRecipe
         return count;
     }
 
-    protected int GetEquimentCount(List<ForgeInput> inputs)
+    protected int GetEquipmentCount(List<ForgeInput> inputs)
     {
         return inputs.FindAll(i => i.item != null &&
         (i.item.itemType == Item.ItemType.ARMOR ||

@@ -87,7 +87,7 @@ public class GemstoneInsert : BaseMagicForgeRecipe
             return false;
         }
 
-        if (GetEquimentCount(inputs) > 1)
+        if (GetEquipmentCount(inputs) > 1)
         {
             return false;
         }

@@ -48,7 +48,7 @@ public class GemstoneRemove : BaseMagicForgeRecipe
             return false;
         }
 
-        if (GetEquimentCount(inputs) != 1)
+        if (GetEquipmentCount(inputs) != 1)
         {
             return false;
         }

@@ -54,7 +54,7 @@ public class RelicCreator : BaseMagicForgeRecipe {
         }
 
         // Require only one equipment
-        if (GetEquimentCount(inputs) != 1) {
+        if (GetEquipmentCount(inputs) != 1) {
             return false;
         }
 

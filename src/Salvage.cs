@@ -94,7 +94,7 @@ public class Salvage : BaseMagicForgeRecipe {
         }
 
         // Require only one equipment
-        if (GetEquimentCount(inputs) != 1) {
+        if (GetEquipmentCount(inputs) != 1) {
             return false;
         }
 

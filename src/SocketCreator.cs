@@ -58,7 +58,7 @@ public class SocketCreator : BaseMagicForgeRecipe {
         }
 
         // Require only one equipment
-        if (GetEquimentCount(inputs) != 1) {
+        if (GetEquipmentCount(inputs) != 1) {
             return false;
         }
 

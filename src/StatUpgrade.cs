@@ -60,7 +60,7 @@ public class StatUpgrade : BaseMagicForgeRecipe {
         }
 
         // Require zero or one equipment
-        if (GetEquimentCount(inputs) > 1) {
+        if (GetEquipmentCount(inputs) > 1) {
             return false;
         }
 

@@ -107,7 +107,7 @@ public class TierUpgrade : BaseMagicForgeRecipe {
         }
 
         // Require zero or one equipment
-        if (GetEquimentCount(inputs) > 1) {
+        if (GetEquipmentCount(inputs) > 1) {
             return false;
         }
 
