@@ -32,7 +32,7 @@ public class MagicForgeManager : MonoBehaviour
 
     public ForgeResult forgeResult;
 
-    private List<Item> salvagResultItems = new List<Item>();
+    private List<Item> salvageResultItems = new List<Item>();
 
     public List<ForgeInput> forgeInputs = new List<ForgeInput>();
 
@@ -198,13 +198,13 @@ public class MagicForgeManager : MonoBehaviour
             {
                 Analytics.CustomEvent("ForgeSalvage");
                 GameManager.instance.audioManager.ForgeStat();
-                salvagResultItems = forgeRecipe.GetResults(forgeInputs);
+                salvageResultItems = forgeRecipe.GetResults(forgeInputs);
                 salvageResultText.text = string.Empty;
-                foreach (Item item in salvagResultItems)
+                foreach (Item item in salvageResultItems)
                 {
                     salvageResultText.text += "1 " + item.name + "\n";
                 }
-                if (salvagResultItems.Count == 0)
+                if (salvageResultItems.Count == 0)
                 {
                     salvageResultText.text = LocalizationManager.GetTranslation("Dynamic/No items.");
                     salvageResultPanelButtonText.text = LocalizationManager.GetTranslation("Dynamic/Close");
@@ -316,7 +316,7 @@ public class MagicForgeManager : MonoBehaviour
     }
     public void TakeSalvageResultButton()
     {
-        foreach (Item item in salvagResultItems)
+        foreach (Item item in salvageResultItems)
         {
             GameManager.instance.inventoryManager.AddItem(item, true, 1, -1, true);
         }
