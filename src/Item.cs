@@ -445,7 +445,7 @@ public class Item
         return itemDescription;
     }
 
-    public string GetTooltipDecription()
+    public string GetTooltipDescription()
     {
         string itemDescription = string.Empty;
 
