@@ -440,9 +440,7 @@ public class Item
 
     public string GetAdditionalDescription()
     {
-        string itemDescription = "additional";
-
-        return itemDescription;
+        return "additional";
     }
 
     public string GetTooltipDescription()
