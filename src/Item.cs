@@ -152,10 +152,10 @@ public class Item
     public Color GetColor()
     {
         string color = rarityColors[rarity];
-        Color color2;
-        color2 = new Color();
-        ColorUtility.TryParseHtmlString("#" + color + "ff", out color2);
-        return color2;
+        Color parsedColor;
+        parsedColor = new Color();
+        ColorUtility.TryParseHtmlString("#" + color + "ff", out parsedColor);
+        return parsedColor;
     }
 
     
