@@ -86,9 +86,7 @@ public class InventoryDropzone : MonoBehaviour, IDropHandler, IPointerEnterHandl
             bool addedItemSuccessfully = GameManager.instance.inventoryManager.AddItem(inventoryDragElement.item, false, 1, slotId);
             if (addedItemSuccessfully)
             {
-                CharacterSheetManager.PlayerPosition tempPlayerPosition = inventoryDragElement.playerPosition;
-                
-                characterSheetManager.RemoveItemAtSlot(inventoryDragElement.characterSheetSlotId, tempPlayerPosition);
+                characterSheetManager.RemoveItemAtSlot(inventoryDragElement.characterSheetSlotId, inventoryDragElement.playerPosition);
                 
                 inventoryDragElement.droppedToValidPlace = true;
                 characterSheetManager.UpdateStatsText();
@@ -368,8 +366,7 @@ public class InventoryManager
 
     public int GetNumberOfSlots()
     {
-        int slots = inventory.GetNumberOfSlots();
-        return slots;
+        return inventory.GetNumberOfSlots();
     }
 
     /// <summary>
@@ -613,9 +610,8 @@ public class InventoryManager
         int itemCount = GameManager.instance.npcInventoryManager.inventory.GetItemCount(item.id);
         if (GameManager.instance.inventoryManager.GetInventory().goldAmount >= item.GetSellValue() * itemCount)
         {
-            Item itemCopy = item;
             bool chatMessage = false;
-            if (GameManager.instance.inventoryManager.AddItem(itemCopy, chatMessage, itemCount, toSlotId, false))
+            if (GameManager.instance.inventoryManager.AddItem(item, chatMessage, itemCount, toSlotId, false))
             {
                 GameManager.instance.npcInventoryManager.RemoveItemAtSlot(fromSlotId);
                 GameManager.instance.npcInventoryManager.Reorder();
