@@ -258,7 +258,7 @@ public class InventoryManager
     public void MigrateOldNotStackableItems()
     {
         var dictionaryToAdd = new Dictionary<Item, int>();
-        var itemDictItemIdsToRemove = new List<int>();
+        var slotIdsToRemove = new List<int>();
         foreach (KeyValuePair<int, Item> kv in inventory.itemsDictionary)
         {
             if(kv.Value.IsStackable() == true && inventory.itemsCount.ContainsKey(kv.Value.id) == false)
@@ -268,13 +268,13 @@ public class InventoryManager
                     int _amountToAdd = inventory.itemsDictionary.Count(pair => pair.Value.id == kv.Value.id);
                     dictionaryToAdd.Add(kv.Value, _amountToAdd);
                 }
-                itemDictItemIdsToRemove.Add(kv.Key);
+                slotIdsToRemove.Add(kv.Key);
             }
         }
 
-        foreach (var item in itemDictItemIdsToRemove)
+        foreach (var slotId in slotIdsToRemove)
         {
-            inventory.itemsDictionary.Remove(item);
+            inventory.itemsDictionary.Remove(slotId);
         }
 
         foreach (KeyValuePair<Item, int> kv in dictionaryToAdd)
