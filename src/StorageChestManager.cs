@@ -143,19 +143,19 @@ public class StorageChestManager : MonoBehaviour
 
     public void SwitchItemsAtSlots(int slotFrom, int slotTo)
     {
-        Item switchItem_1 = storage.itemsDictionary[slotFrom];
-        Item switchItem_2 = null;
-        if (storage.itemsDictionary.ContainsKey(slotTo)) switchItem_2 = storage.itemsDictionary[slotTo];
+        Item itemFrom = storage.itemsDictionary[slotFrom];
+        Item itemTo = null;
+        if (storage.itemsDictionary.ContainsKey(slotTo)) itemTo = storage.itemsDictionary[slotTo];
 
         storage.itemsDictionary.Remove(slotFrom);
 
         storage.itemsDictionary.Remove(slotTo);
 
-        storage.itemsDictionary[slotTo] = switchItem_1;
+        storage.itemsDictionary[slotTo] = itemFrom;
 
-        if (switchItem_2 != null)
+        if (itemTo != null)
         {
-            storage.itemsDictionary[slotFrom] = switchItem_2;
+            storage.itemsDictionary[slotFrom] = itemTo;
         }
 
         UpdateSlots();
