@@ -35,38 +35,38 @@ public class Salvage : BaseMagicForgeRecipe {
                 break;
             }
         }
-        Item secondLastItem = inputs.Find(i => i.item != null && (i.item.id == 30031 || i.item.id == 30032)).item;
+        Item salvagePowder = inputs.Find(i => i.item != null && (i.item.id == 30031 || i.item.id == 30032)).item;
 
         List<Item> results = new List<Item>();
 
         if (inputs[index].item.rarity != Item.Rarity.RELIC) {
             if (inputs[index].item.rarity == Item.Rarity.UNCOMMON) {
-                if (UnityEngine.Random.Range(0, 101) > (secondLastItem.id == 30031 ? 99 : 98)) results.Add(GameManager.instance.itemManager.GetItemById(RUNE_UPGRADE_ID));
-                if (UnityEngine.Random.Range(0, 101) > (secondLastItem.id == 30031 ? 98 : 97)) results.Add(GameManager.instance.itemManager.GetItemById(30031));
+                if (UnityEngine.Random.Range(0, 101) > (salvagePowder.id == 30031 ? 99 : 98)) results.Add(GameManager.instance.itemManager.GetItemById(RUNE_UPGRADE_ID));
+                if (UnityEngine.Random.Range(0, 101) > (salvagePowder.id == 30031 ? 98 : 97)) results.Add(GameManager.instance.itemManager.GetItemById(30031));
             }
 
             if (inputs[index].item.rarity == Item.Rarity.RARE) {
-                if (UnityEngine.Random.Range(0, 101) > (secondLastItem.id == 30031 ? 99 : 98)) results.Add(GameManager.instance.itemManager.GetItemById(RUNE_UPGRADE_ID));
-                if (UnityEngine.Random.Range(0, 101) > (secondLastItem.id == 30031 ? 98 : 97)) results.Add(GameManager.instance.itemManager.GetItemById(30031));
+                if (UnityEngine.Random.Range(0, 101) > (salvagePowder.id == 30031 ? 99 : 98)) results.Add(GameManager.instance.itemManager.GetItemById(RUNE_UPGRADE_ID));
+                if (UnityEngine.Random.Range(0, 101) > (salvagePowder.id == 30031 ? 98 : 97)) results.Add(GameManager.instance.itemManager.GetItemById(30031));
             }
 
             if (inputs[index].item.rarity == Item.Rarity.EPIC) {
-                if (UnityEngine.Random.Range(0, 101) > (secondLastItem.id == 30031 ? 98 : 97)) results.Add(GameManager.instance.itemManager.GetItemById(RUNE_UPGRADE_ID));
-                if (UnityEngine.Random.Range(0, 101) > (secondLastItem.id == 30031 ? 97 : 95)) results.Add(GameManager.instance.itemManager.GetItemById(30031));
+                if (UnityEngine.Random.Range(0, 101) > (salvagePowder.id == 30031 ? 98 : 97)) results.Add(GameManager.instance.itemManager.GetItemById(RUNE_UPGRADE_ID));
+                if (UnityEngine.Random.Range(0, 101) > (salvagePowder.id == 30031 ? 97 : 95)) results.Add(GameManager.instance.itemManager.GetItemById(30031));
             }
 
             if (inputs[index].item.rarity == Item.Rarity.LEGENDARY) {
-                if (UnityEngine.Random.Range(0, 101) > (secondLastItem.id == 30031 ? 97 : 90)) results.Add(GameManager.instance.itemManager.GetItemById(RUNE_UPGRADE_ID));
-                if (UnityEngine.Random.Range(0, 101) > (secondLastItem.id == 30031 ? 96 : 90)) results.Add(GameManager.instance.itemManager.GetItemById(30031));
+                if (UnityEngine.Random.Range(0, 101) > (salvagePowder.id == 30031 ? 97 : 90)) results.Add(GameManager.instance.itemManager.GetItemById(RUNE_UPGRADE_ID));
+                if (UnityEngine.Random.Range(0, 101) > (salvagePowder.id == 30031 ? 96 : 90)) results.Add(GameManager.instance.itemManager.GetItemById(30031));
                 // Rune Forge
-                if (UnityEngine.Random.Range(0, 101) > (secondLastItem.id == 30031 ? 70 : 50)) results.Add(GameManager.instance.itemManager.GetItemById(RUNE_FORGE_ID));
+                if (UnityEngine.Random.Range(0, 101) > (salvagePowder.id == 30031 ? 70 : 50)) results.Add(GameManager.instance.itemManager.GetItemById(RUNE_FORGE_ID));
             }
         }
 
         //Items with a high tier give more materials
         int totalpowdercount = 0;
         if (inputs[index].item.tier > 1) {
-            int maxRange = secondLastItem.id == 30031 ? Math.Min(inputs[index].item.tier, 3) : Math.Min(inputs[index].item.tier, 5);
+            int maxRange = salvagePowder.id == 30031 ? Math.Min(inputs[index].item.tier, 3) : Math.Min(inputs[index].item.tier, 5);
             totalpowdercount = UnityEngine.Random.Range(1, maxRange);
         }
 
@@ -78,10 +78,10 @@ public class Salvage : BaseMagicForgeRecipe {
         // Relics returns some materials
         if (inputs[index].item.rarity == Item.Rarity.RELIC) {
             results.Add(GameManager.instance.itemManager.GetItemById(30015));
-            if (UnityEngine.Random.Range(0, 101) < (secondLastItem.id == 30031 ? 20 : 50)) results.Add(GameManager.instance.itemManager.GetItemById(30016));
-            if (UnityEngine.Random.Range(0, 101) < (secondLastItem.id == 30031 ? 20 : 50)) results.Add(GameManager.instance.itemManager.GetItemById(30020));
-            if (UnityEngine.Random.Range(0, 101) < (secondLastItem.id == 30031 ? 20 : 50)) results.Add(GameManager.instance.itemManager.GetItemById(30025));
-            if (UnityEngine.Random.Range(0, 101) < (secondLastItem.id == 30031 ? 20 : 50)) results.Add(GameManager.instance.itemManager.GetItemById(30029));
+            if (UnityEngine.Random.Range(0, 101) < (salvagePowder.id == 30031 ? 20 : 50)) results.Add(GameManager.instance.itemManager.GetItemById(30016));
+            if (UnityEngine.Random.Range(0, 101) < (salvagePowder.id == 30031 ? 20 : 50)) results.Add(GameManager.instance.itemManager.GetItemById(30020));
+            if (UnityEngine.Random.Range(0, 101) < (salvagePowder.id == 30031 ? 20 : 50)) results.Add(GameManager.instance.itemManager.GetItemById(30025));
+            if (UnityEngine.Random.Range(0, 101) < (salvagePowder.id == 30031 ? 20 : 50)) results.Add(GameManager.instance.itemManager.GetItemById(30029));
         }
 
         return results;
@@ -99,15 +99,15 @@ public class Salvage : BaseMagicForgeRecipe {
         }
 
         // Require a salvage material (30031 or 30032)
-        bool s = false;
+        bool hasSalvagePowder = false;
         foreach (var input in inputs) {
             if (input.item != null) {
                 if (input.item.id == 30031 || input.item.id == 30032) {
-                    s = true;
+                    hasSalvagePowder = true;
                 }
             }
         }
-        if (!s) {
+        if (!hasSalvagePowder) {
             return false;
         }
 
