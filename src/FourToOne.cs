@@ -54,7 +54,7 @@ public class FourToOne : BaseMagicForgeRecipe
             requestedItemType = inputs[itemSlotIndex].item.itemType;
         }
 
-        Item.Rarity lowestRarity = inputs.FindAll(input => input.item != null).ToList().Min(input => input.item.rarity);
+        Item.Rarity lowestRarity = inputs.FindAll(input => input.item != null).Min(input => input.item.rarity);
 
         Item.Rarity upgradedRarity = Item.Rarity.POOR;
         switch (lowestRarity)

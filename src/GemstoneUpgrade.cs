@@ -19,7 +19,7 @@ public class GemstoneUpgrade : BaseMagicForgeRecipe
         // Find the gemstone
         int itemSlotIndex = inputs.FindIndex(i => i.item != null && i.item.itemType == Item.ItemType.EQUIPMENT_SOCKET_GEM);
 
-        Item.Rarity lowestRarity = inputs.FindAll(input => input.item != null).ToList().Min(input => input.item.rarity);
+        Item.Rarity lowestRarity = inputs.FindAll(input => input.item != null).Min(input => input.item.rarity);
 
         Item.Rarity upgradedRarity = Item.Rarity.POOR;
         switch (lowestRarity)
