@@ -68,16 +68,16 @@ public class GemstoneUpgrade : BaseMagicForgeRecipe
             }
         }
 
-        int equipmentCount = 0;
+        int gemstoneCount = 0;
         foreach (ForgeInput input in inputs)
         {
             if (requiredItemTypes.FindIndex(it => input.item != null && it == input.item.itemType) != -1)
             {
-                equipmentCount++;
+                gemstoneCount++;
             }
         }
 
-        if (equipmentCount < 4)
+        if (gemstoneCount < 4)
         {
             return false;
         }
