@@ -422,13 +422,13 @@ public class CharacterSheetManager
 			Transform slotTransform = sheetGO.transform.Find(slotData[entry.Key].gameObjectName).transform;
 			GameObject slotImageGO = slotTransform.Find("Image").gameObject;
 			Image slotImage = slotImageGO.GetComponent<Image>();
-			Image raritycolorimage = slotTransform.Find("RarityColor").GetComponent<Image>();
+			Image rarityColorImage = slotTransform.Find("RarityColor").GetComponent<Image>();
 			Image typeImage = slotTransform.Find("TypeImage").GetComponent<Image>();
 
 			if (items.ContainsKey(entry.Key))
 			{
-				raritycolorimage.enabled = true;
-				raritycolorimage.color = items[entry.Key].GetColor();
+				rarityColorImage.enabled = true;
+				rarityColorImage.color = items[entry.Key].GetColor();
 				typeImage.enabled = false;
 				slotImage.enabled = true;
 				slotImage.sprite = GameManager.instance.itemsAtlas.GetSprite(items[entry.Key].image);
@@ -436,7 +436,7 @@ public class CharacterSheetManager
 			}
 			else
 			{
-				raritycolorimage.enabled = false;
+				rarityColorImage.enabled = false;
 				typeImage.enabled = true;
 				slotImage.enabled = false;
 				slotImage.sprite = null;
