@@ -18,7 +18,7 @@ public class ItemOnFloor : MonoBehaviour
             return;
 
         float distanceToPlayer = Vector3.Distance(transform.position, gameManager.playerPrefab.transform.position);
-        if (distanceToPlayer > 1f * 5)
+        if (distanceToPlayer > 5f)
             return;
 
         bool hasSpace = gameManager.inventoryManager.AddItemsById(itemIds, goldAmount);
