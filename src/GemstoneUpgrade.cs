@@ -19,7 +19,7 @@ public class GemstoneUpgrade : BaseMagicForgeRecipe
         // Find the gemstone
         int itemSlotIndex = inputs.FindIndex(i => i.item != null && i.item.itemType == Item.ItemType.EQUIPMENT_SOCKET_GEM);
 
-        Item.Rarity lowestRarity = inputs.FindAll(input => input.item != null).ToList().Min(input => input.item.rarity);
+        Item.Rarity lowestRarity = inputs.FindAll(input => input.item != null).Min(input => input.item.rarity);
 
         Item.Rarity upgradedRarity = Item.Rarity.POOR;
         switch (lowestRarity)
@@ -68,16 +68,16 @@ public class GemstoneUpgrade : BaseMagicForgeRecipe
             }
         }
 
-        int equipmentCount = 0;
+        int gemstoneCount = 0;
         foreach (ForgeInput input in inputs)
         {
             if (requiredItemTypes.FindIndex(it => input.item != null && it == input.item.itemType) != -1)
             {
-                equipmentCount++;
+                gemstoneCount++;
             }
         }
 
-        if (equipmentCount < 4)
+        if (gemstoneCount < 4)
         {
             return false;
         }

@@ -86,9 +86,7 @@ public class InventoryDropzone : MonoBehaviour, IDropHandler, IPointerEnterHandl
             bool addedItemSuccessfully = GameManager.instance.inventoryManager.AddItem(inventoryDragElement.item, false, 1, slotId);
             if (addedItemSuccessfully)
             {
-                CharacterSheetManager.PlayerPosition tempPlayerPosition = inventoryDragElement.playerPosition;
-                
-                characterSheetManager.RemoveItemAtSlot(inventoryDragElement.characterSheetSlotId, tempPlayerPosition);
+                characterSheetManager.RemoveItemAtSlot(inventoryDragElement.characterSheetSlotId, inventoryDragElement.playerPosition);
                 
                 inventoryDragElement.droppedToValidPlace = true;
                 characterSheetManager.UpdateStatsText();
@@ -260,7 +258,7 @@ public class InventoryManager
     public void MigrateOldNotStackableItems()
     {
         var dictionaryToAdd = new Dictionary<Item, int>();
-        var itemDictItemIdsToRemove = new List<int>();
+        var slotIdsToRemove = new List<int>();
         foreach (KeyValuePair<int, Item> kv in inventory.itemsDictionary)
         {
             if(kv.Value.IsStackable() == true && inventory.itemsCount.ContainsKey(kv.Value.id) == false)
@@ -270,13 +268,13 @@ public class InventoryManager
                     int _amountToAdd = inventory.itemsDictionary.Count(pair => pair.Value.id == kv.Value.id);
                     dictionaryToAdd.Add(kv.Value, _amountToAdd);
                 }
-                itemDictItemIdsToRemove.Add(kv.Key);
+                slotIdsToRemove.Add(kv.Key);
             }
         }
 
-        foreach (var item in itemDictItemIdsToRemove)
+        foreach (var slotId in slotIdsToRemove)
         {
-            inventory.itemsDictionary.Remove(item);
+            inventory.itemsDictionary.Remove(slotId);
         }
 
         foreach (KeyValuePair<Item, int> kv in dictionaryToAdd)
@@ -368,8 +366,7 @@ public class InventoryManager
 
     public int GetNumberOfSlots()
     {
-        int slots = inventory.GetNumberOfSlots();
-        return slots;
+        return inventory.GetNumberOfSlots();
     }
 
     /// <summary>
@@ -613,9 +610,8 @@ public class InventoryManager
         int itemCount = GameManager.instance.npcInventoryManager.inventory.GetItemCount(item.id);
         if (GameManager.instance.inventoryManager.GetInventory().goldAmount >= item.GetSellValue() * itemCount)
         {
-            Item itemCopy = item;
             bool chatMessage = false;
-            if (GameManager.instance.inventoryManager.AddItem(itemCopy, chatMessage, itemCount, toSlotId, false))
+            if (GameManager.instance.inventoryManager.AddItem(item, chatMessage, itemCount, toSlotId, false))
             {
                 GameManager.instance.npcInventoryManager.RemoveItemAtSlot(fromSlotId);
                 GameManager.instance.npcInventoryManager.Reorder();

@@ -152,10 +152,10 @@ public class Item
     public Color GetColor()
     {
         string color = rarityColors[rarity];
-        Color color2;
-        color2 = new Color();
-        ColorUtility.TryParseHtmlString("#" + color + "ff", out color2);
-        return color2;
+        Color parsedColor;
+        parsedColor = new Color();
+        ColorUtility.TryParseHtmlString("#" + color + "ff", out parsedColor);
+        return parsedColor;
     }
 
     
@@ -440,12 +440,10 @@ public class Item
 
     public string GetAdditionalDescription()
     {
-        string itemDescription = "additional";
-
-        return itemDescription;
+        return "additional";
     }
 
-    public string GetTooltipDecription()
+    public string GetTooltipDescription()
     {
         string itemDescription = string.Empty;
 
