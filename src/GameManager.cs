@@ -1258,10 +1258,10 @@ public class GameManager : MonoBehaviour {
                 GameObject doorGameObject = GameObject.Find(door.Key);
 
                 if (doorGameObject) {
-                    Door doorScrip = doorGameObject.GetComponent<Door>();
-                    if (doorScrip) {
+                    Door doorScript = doorGameObject.GetComponent<Door>();
+                    if (doorScript) {
                         if (door.Value.isOpened) {
-                            doorScrip.SetToOpenedState();
+                            doorScript.SetToOpenedState();
                         }
                     }
                 }
@@ -1273,13 +1273,13 @@ public class GameManager : MonoBehaviour {
                 GameObject doorLeverGameObject = GameObject.Find(doorLever.Key);
 
                 if (doorLeverGameObject) {
-                    DoorLever doorLeverScrip = doorLeverGameObject.GetComponent<DoorLever>();
-                    if (doorLeverScrip) {
+                    DoorLever doorLeverScript = doorLeverGameObject.GetComponent<DoorLever>();
+                    if (doorLeverScript) {
                         if (doorLever.Value.position == 0) {
-                            doorLeverScrip.SetToUp();
+                            doorLeverScript.SetToUp();
                         }
                         else {
-                            doorLeverScrip.SetToDown();
+                            doorLeverScript.SetToDown();
                         }
                     }
                 }
@@ -1296,13 +1296,13 @@ public class GameManager : MonoBehaviour {
                 GameObject trapLeverGameObject = GameObject.Find(trapLever.Key);
 
                 if (trapLeverGameObject) {
-                    TrapLever trapLeverScrip = trapLeverGameObject.GetComponent<TrapLever>();
-                    if (trapLeverScrip) {
+                    TrapLever trapLeverScript = trapLeverGameObject.GetComponent<TrapLever>();
+                    if (trapLeverScript) {
                         if (trapLever.Value.isActive) {
-                            trapLeverScrip.SetToActive();
+                            trapLeverScript.SetToActive();
                         }
                         else {
-                            trapLeverScrip.SetToInactive();
+                            trapLeverScript.SetToInactive();
                         }
                     }
                 }
