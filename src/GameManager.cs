@@ -1151,14 +1151,14 @@ public class GameManager : MonoBehaviour {
             }
         }
 
-        Dictionary<string, PrayingAltar.PrayingAltarData> praysingAltars = saveFile.levelData[SceneManager.GetActiveScene().name].prayingAltars;
+        Dictionary<string, PrayingAltar.PrayingAltarData> prayingAltars = saveFile.levelData[SceneManager.GetActiveScene().name].prayingAltars;
 
-        if (praysingAltars != null) {
-            PrayingAltar[] praysingAltarArray = FindObjectsOfType(typeof(PrayingAltar)) as PrayingAltar[];
+        if (prayingAltars != null) {
+            PrayingAltar[] prayingAltarArray = FindObjectsOfType(typeof(PrayingAltar)) as PrayingAltar[];
 
-            foreach (PrayingAltar praysingAltar in praysingAltarArray) {
-                if (praysingAltars.ContainsKey(praysingAltar.gameObject.name)) {
-                    praysingAltar.UpdateStateAfterLoad(praysingAltars[praysingAltar.gameObject.name]);
+            foreach (PrayingAltar prayingAltar in prayingAltarArray) {
+                if (prayingAltars.ContainsKey(prayingAltar.gameObject.name)) {
+                    prayingAltar.UpdateStateAfterLoad(prayingAltars[prayingAltar.gameObject.name]);
                 }
             }
         }
