@@ -1236,13 +1236,13 @@ public class GameManager : MonoBehaviour {
 
         Dictionary<string, SecretDoor.SecretDoorData> secretDoors = saveFile.levelData[SceneManager.GetActiveScene().name].secretDoors;
 
-        foreach (KeyValuePair<string, SecretDoor.SecretDoorData> skillStand in secretDoors) {
-            GameObject secretDoorGameObject = GameObject.Find(skillStand.Key);
+        foreach (KeyValuePair<string, SecretDoor.SecretDoorData> secretDoor in secretDoors) {
+            GameObject secretDoorGameObject = GameObject.Find(secretDoor.Key);
 
             if (secretDoorGameObject) {
                 SecretDoor secretDoorScript = secretDoorGameObject.GetComponent<SecretDoor>();
                 if (secretDoorScript) {
-                    if (skillStand.Value.isOpened) {
+                    if (secretDoor.Value.isOpened) {
                         secretDoorScript.SetToOpenedState();
                     }
                 }
