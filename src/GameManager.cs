@@ -102,8 +102,8 @@ public class GameManager : MonoBehaviour {
 
     public BaseEnemy enemyForInfoPanel;
 
-    Tweener levelTilteTween;
-    Tweener levelTilteTween2;
+    Tweener levelTitleTween;
+    Tweener levelTitleTween2;
     Tweener overlayInfoTextTween;
     Tweener overlayInfoTextTween2;
 
@@ -2668,16 +2668,16 @@ public class GameManager : MonoBehaviour {
     }
 
     public void ShowLevelTitle () {
-        levelTilteTween.Complete(true);
-        levelTilteTween2.Complete(true);
+        levelTitleTween.Complete(true);
+        levelTitleTween2.Complete(true);
 
         Level currentLevel = levelManager.GetLevelById(SceneManager.GetActiveScene().name);
         levelTitle.GetComponent<Text>().text = LocalizationManager.GetTranslation("Level/" + currentLevel.id);
 
         levelTitle.GetComponent<CanvasGroup>().alpha = 0;
         levelTitle.SetActive(true);
-        levelTilteTween = levelTitle.GetComponent<CanvasGroup>().DOFade(1f, 1f).SetDelay(1f).OnComplete(() => {
-            levelTilteTween2 = levelTitle.GetComponent<CanvasGroup>().DOFade(0f, 0.5f).SetDelay(1.5f).OnComplete(() => {
+        levelTitleTween = levelTitle.GetComponent<CanvasGroup>().DOFade(1f, 1f).SetDelay(1f).OnComplete(() => {
+            levelTitleTween2 = levelTitle.GetComponent<CanvasGroup>().DOFade(0f, 0.5f).SetDelay(1.5f).OnComplete(() => {
                 levelTitle.SetActive(false);
             });
         });
