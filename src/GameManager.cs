@@ -2186,7 +2186,7 @@ public class GameManager : MonoBehaviour {
 		
     // Use this for initialization
     void Start () {
-        SetDragTreshold();
+        SetDragThreshold();
 
         AddChatLine(LocalizationManager.GetTranslation("Dynamic/Welcome to Moonshades") + " " + Application.version);
         inventoryPanel.SetActive(false);
@@ -2208,11 +2208,11 @@ public class GameManager : MonoBehaviour {
         HandleBuffs();
     }
 
-    private void SetDragTreshold () {
+    private void SetDragThreshold () {
         //https://gamedev.stackexchange.com/questions/161871/difference-between-1-inch-on-iphone-and-ipad
-        int dragTreshold = 6;
+        int dragThreshold = 6;
 
-        EventSystem.current.pixelDragThreshold = Mathf.Max(dragTreshold, (int) (dragTreshold * Screen.dpi / 160f));
+        EventSystem.current.pixelDragThreshold = Mathf.Max(dragThreshold, (int) (dragThreshold * Screen.dpi / 160f));
     }
 
 
