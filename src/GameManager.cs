@@ -2689,18 +2689,18 @@ public class GameManager : MonoBehaviour {
         }
 
         if (!leftPlayerManager.IsDead()) {
-            int gaigedXp = UnityEngine.Random.Range(xpAmount, (int) (xpAmount * 1.2f));
-            gaigedXp += (int) (gaigedXp * (leftPlayerManager.GetExperienceFromGemstones() / 100f));
+            int gainedXp = UnityEngine.Random.Range(xpAmount, (int) (xpAmount * 1.2f));
+            gainedXp += (int) (gainedXp * (leftPlayerManager.GetExperienceFromGemstones() / 100f));
 
-            AddChatLine(string.Format(LocalizationManager.GetTranslation("Dynamic/X got y experience points."), leftPlayerManager.stat.name, gaigedXp));
-            leftPlayerManager.AddXp(gaigedXp);
+            AddChatLine(string.Format(LocalizationManager.GetTranslation("Dynamic/X got y experience points."), leftPlayerManager.stat.name, gainedXp));
+            leftPlayerManager.AddXp(gainedXp);
         }
 
         if (!rightPlayerManager.IsDead()) {
-            int gaigedXp = UnityEngine.Random.Range(xpAmount, (int) (xpAmount * 1.2f));
-            gaigedXp += (int) (gaigedXp * (rightPlayerManager.GetExperienceFromGemstones() / 100f));
-            AddChatLine(string.Format(LocalizationManager.GetTranslation("Dynamic/X got y experience points."), rightPlayerManager.stat.name, gaigedXp));
-            rightPlayerManager.AddXp(gaigedXp);
+            int gainedXp = UnityEngine.Random.Range(xpAmount, (int) (xpAmount * 1.2f));
+            gainedXp += (int) (gainedXp * (rightPlayerManager.GetExperienceFromGemstones() / 100f));
+            AddChatLine(string.Format(LocalizationManager.GetTranslation("Dynamic/X got y experience points."), rightPlayerManager.stat.name, gainedXp));
+            rightPlayerManager.AddXp(gainedXp);
         }
     }
 
