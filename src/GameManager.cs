@@ -2470,28 +2470,28 @@ public class GameManager : MonoBehaviour {
             return;
         }
 
-        int realyEnemyNumber = 0;
+        int damagedEnemyCount = 0;
 
         foreach (GameObject obj in gameObjects) {
             if (Vector3.Distance(spellPosition, obj.transform.position) < 4.5f && !obj.GetComponent<BaseEnemy>().isDead) {
                 obj.GetComponent<BaseEnemy>().Hurt(damage, skill, true, false, true);
-                realyEnemyNumber++;
+                damagedEnemyCount++;
             }
 
-            if (realyEnemyNumber >= maxEnemyCountToDamage) {
+            if (damagedEnemyCount >= maxEnemyCountToDamage) {
                 break;
             }
         }
     }
 
     public void DealDamageToAllEnemiesInRange (float damage, Skill skill, int maxEnemyCountToDamage = 3) {
-        int realyEnemyNumber = 0;
+        int damagedEnemyCount = 0;
 
         foreach (BaseEnemy enemy in enemiesInAttackRange.ToList()) {
             enemy.Hurt(damage, skill, true, false, true);
-            realyEnemyNumber++;
+            damagedEnemyCount++;
 
-            if (realyEnemyNumber >= maxEnemyCountToDamage) {
+            if (damagedEnemyCount >= maxEnemyCountToDamage) {
                 break;
             }
         }
