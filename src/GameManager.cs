@@ -1988,7 +1988,7 @@ public class GameManager : MonoBehaviour {
         }
     }
 
-    private int IsSkillAlreadyPresentAtPlayerBar (int skillId, string playerPosition) {
+    private int GetSkillSlotAtPlayerBar (int skillId, string playerPosition) {
         int slotPosition = -1;
 
         if (playerPosition == "left") {
@@ -2017,7 +2017,7 @@ public class GameManager : MonoBehaviour {
 
         if (playerPosition == "left") {
             slotSuffix = "Left";
-            int oldSlotPosition = IsSkillAlreadyPresentAtPlayerBar(skillId, playerPosition);
+            int oldSlotPosition = GetSkillSlotAtPlayerBar(skillId, playerPosition);
 
             if (oldSlotPosition != -1 && GameObject.Find("AttackButtonSlot" + oldSlotPosition + slotSuffix).GetComponent<AttackButton>().isOnCooldown()) {
                 ShowOverlayInfoWithBg(LocalizationManager.GetTranslation("Dynamic/You can't change ability while it's on cooldown."));
@@ -2043,7 +2043,7 @@ public class GameManager : MonoBehaviour {
         }
         else {
             slotSuffix = "Right";
-            int oldSlotPosition = IsSkillAlreadyPresentAtPlayerBar(skillId, playerPosition);
+            int oldSlotPosition = GetSkillSlotAtPlayerBar(skillId, playerPosition);
 
             if (oldSlotPosition != -1 && GameObject.Find("AttackButtonSlot" + oldSlotPosition + slotSuffix).GetComponent<AttackButton>().isOnCooldown()) {
                 ShowOverlayInfoWithBg(LocalizationManager.GetTranslation("Dynamic/You can't change ability while it's on cooldown."));
@@ -2274,15 +2274,15 @@ public class GameManager : MonoBehaviour {
         foreach (GameObject buffGameObject in activeBuffs.ToList()) {
             bool isBuffStillPresentInSkillSlots = false;
 
-            int isSkillAlreadyPreasent = IsSkillAlreadyPresentAtPlayerBar(buffGameObject.GetComponent<ActiveBuff>().skill.id, "left");
+            int skillSlotPosition = GetSkillSlotAtPlayerBar(buffGameObject.GetComponent<ActiveBuff>().skill.id, "left");
 
-            if (isSkillAlreadyPreasent != -1) {
+            if (skillSlotPosition != -1) {
                 isBuffStillPresentInSkillSlots = true;
             }
 
-            isSkillAlreadyPreasent = IsSkillAlreadyPresentAtPlayerBar(buffGameObject.GetComponent<ActiveBuff>().skill.id, "right");
+            skillSlotPosition = GetSkillSlotAtPlayerBar(buffGameObject.GetComponent<ActiveBuff>().skill.id, "right");
 
-            if (isSkillAlreadyPreasent != -1) {
+            if (skillSlotPosition != -1) {
                 isBuffStillPresentInSkillSlots = true;
             }
 
