@@ -1898,7 +1898,7 @@ public class GameManager : MonoBehaviour {
 
     public void UpdateEnemyInfoPanel (BaseEnemy enemy) {
         if (enemyForInfoPanel == enemy) {
-            enemyInfoPanelHpBar.fillAmount = (float) enemyForInfoPanel.healthPoints / (float) enemyForInfoPanel.maxHealthPoints;
+            enemyInfoPanelHpBar.fillAmount = enemyForInfoPanel.healthPoints / enemyForInfoPanel.maxHealthPoints;
         }
     }
 
