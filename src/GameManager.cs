@@ -749,13 +749,11 @@ public class GameManager : MonoBehaviour {
 
         GameObject levelStartPointGameObject = GameObject.Find("LevelTeleportPoint");
 
-        GridMovement gridMovementTeleport = GameObject.Find("PlayerPrefab").GetComponent<GridMovement>();
-        gridMovementTeleport.FinishMovingImmediately();
+        GridMovement gridMovement = GameObject.Find("PlayerPrefab").GetComponent<GridMovement>();
+        gridMovement.FinishMovingImmediately();
 
         playerPrefab.transform.position = new Vector3(levelStartPointGameObject.transform.position.x, playerPrefab.transform.position.y, levelStartPointGameObject.transform.position.z);
         playerPrefab.transform.rotation = levelStartPointGameObject.transform.rotation;
-
-        GridMovement gridMovement = gridMovementTeleport;
 
         //fix for facing
         if (Math.Round(levelStartPointGameObject.transform.eulerAngles.y) == 0) {
