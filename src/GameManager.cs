@@ -817,28 +817,28 @@ public class GameManager : MonoBehaviour {
         int numberOfLevels = levels.Count;
         for (int i = 0; i < numberOfLevels; i++) {
             UnityEngine.Object resource = Resources.Load("TeleportPanelElement");
-            GameObject skillPanelElement = Instantiate(resource, Vector3.zero, Quaternion.identity) as GameObject;
-            skillPanelElement.transform.SetParent(teleportPanelContent.transform);
-            skillPanelElement.transform.localScale = new Vector2(1, 1);
+            GameObject teleportPanelElement = Instantiate(resource, Vector3.zero, Quaternion.identity) as GameObject;
+            teleportPanelElement.transform.SetParent(teleportPanelContent.transform);
+            teleportPanelElement.transform.localScale = new Vector2(1, 1);
 
             if (levels[i].isTeleportUnlocked() || IsGodModeActive()) {
-                skillPanelElement.transform.GetComponent<Button>().interactable = true;
-                skillPanelElement.GetComponent<TeleportElementUIButton>().levelId = levels[i].id;
+                teleportPanelElement.transform.GetComponent<Button>().interactable = true;
+                teleportPanelElement.GetComponent<TeleportElementUIButton>().levelId = levels[i].id;
 
                 if (levels[i].id == SceneManager.GetActiveScene().name) {
-                    skillPanelElement.transform.Find("Text").GetComponent<Text>().text = LocalizationManager.GetTranslation("Level/" + levels[i].id) + " (" + LocalizationManager.GetTranslation("Dynamic/current location") + ")";
-                    skillPanelElement.transform.GetComponent<Button>().interactable = false;
-                    skillPanelElement.transform.Find("Text").GetComponent<Text>().color = new Color32(150, 150, 150, 255);
+                    teleportPanelElement.transform.Find("Text").GetComponent<Text>().text = LocalizationManager.GetTranslation("Level/" + levels[i].id) + " (" + LocalizationManager.GetTranslation("Dynamic/current location") + ")";
+                    teleportPanelElement.transform.GetComponent<Button>().interactable = false;
+                    teleportPanelElement.transform.Find("Text").GetComponent<Text>().color = new Color32(150, 150, 150, 255);
                 }
                 else {
-                    skillPanelElement.transform.Find("Text").GetComponent<Text>().text = LocalizationManager.GetTranslation("Level/" + levels[i].id);
-                    skillPanelElement.transform.Find("Text").GetComponent<Text>().color = new Color32(255, 255, 255, 255);
+                    teleportPanelElement.transform.Find("Text").GetComponent<Text>().text = LocalizationManager.GetTranslation("Level/" + levels[i].id);
+                    teleportPanelElement.transform.Find("Text").GetComponent<Text>().color = new Color32(255, 255, 255, 255);
                 }
             }
             else {
-                skillPanelElement.transform.GetComponent<Button>().interactable = false;
-                skillPanelElement.transform.Find("Text").GetComponent<Text>().text = LocalizationManager.GetTranslation("Dynamic/LOCKED");
-                skillPanelElement.transform.Find("Text").GetComponent<Text>().color = new Color32(150, 150, 150, 255);
+                teleportPanelElement.transform.GetComponent<Button>().interactable = false;
+                teleportPanelElement.transform.Find("Text").GetComponent<Text>().text = LocalizationManager.GetTranslation("Dynamic/LOCKED");
+                teleportPanelElement.transform.Find("Text").GetComponent<Text>().color = new Color32(150, 150, 150, 255);
             }
         }
     }
