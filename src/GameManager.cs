@@ -2829,9 +2829,9 @@ public class GameManager : MonoBehaviour {
         }
 
         foreach (string mapName in foundMaps) {
-            GameObject mapElementPrefab = Instantiate(mapsTabElementPrefabGo, mapsTabContainerTransform);
-            mapElementPrefab.GetComponent<MapsTabButtonUi>().level = mapName;
-            mapElementPrefab.GetComponent<MapsTabButtonUi>().SetText(LocalizationManager.GetTranslation("Level/" + levelManager.GetLevelById(mapName).id));
+            GameObject mapElement = Instantiate(mapsTabElementPrefabGo, mapsTabContainerTransform);
+            mapElement.GetComponent<MapsTabButtonUi>().level = mapName;
+            mapElement.GetComponent<MapsTabButtonUi>().SetText(LocalizationManager.GetTranslation("Level/" + levelManager.GetLevelById(mapName).id));
         }
 
         DailyDungeonManagerUi.instance.UpdateElements();
