@@ -2470,9 +2470,9 @@ public class GameManager : MonoBehaviour {
 
         int damagedEnemyCount = 0;
 
-        foreach (GameObject obj in gameObjects) {
-            if (Vector3.Distance(spellPosition, obj.transform.position) < 4.5f && !obj.GetComponent<BaseEnemy>().isDead) {
-                obj.GetComponent<BaseEnemy>().Hurt(damage, skill, true, false, true);
+        foreach (GameObject enemyGo in gameObjects) {
+            if (Vector3.Distance(spellPosition, enemyGo.transform.position) < 4.5f && !enemyGo.GetComponent<BaseEnemy>().isDead) {
+                enemyGo.GetComponent<BaseEnemy>().Hurt(damage, skill, true, false, true);
                 damagedEnemyCount++;
             }
 
@@ -2547,12 +2547,12 @@ public class GameManager : MonoBehaviour {
 
         GameObject[] gameObjects = GameObject.FindGameObjectsWithTag("enemy");
 
-        foreach (GameObject obj in gameObjects) {
+        foreach (GameObject enemyGo in gameObjects) {
 
-            float dist = Vector3.Distance(playerPrefab.transform.position, obj.transform.position);
+            float dist = Vector3.Distance(playerPrefab.transform.position, enemyGo.transform.position);
 
             if (dist < minDist) {
-                Vector3 playerToWaypoint = (obj.transform.position + new Vector3(0, 1f, 0) - playerPrefab.transform.position);
+                Vector3 playerToWaypoint = (enemyGo.transform.position + new Vector3(0, 1f, 0) - playerPrefab.transform.position);
                 float angle = Vector3.Angle(playerToWaypoint, playerPrefab.transform.forward);
 
                 if (angle > 65f) {
@@ -2563,7 +2563,7 @@ public class GameManager : MonoBehaviour {
                 if (Physics.Raycast(playerPrefab.transform.position, playerToWaypoint, out hit, 30f, mask)) {
                     if (hit.collider.tag == "enemy") {
                         minDist = dist;
-                        closestEnemy = obj;
+                        closestEnemy = enemyGo;
                     }
                 }
             }
