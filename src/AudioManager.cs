@@ -217,7 +217,7 @@ public class AudioManager : MonoBehaviour
         uiSource.Play();
     }
 
-    public void DecorativeElelmentClick()
+    public void DecorativeElementClick()
     {
         uiSource.volume = 1f;
         uiSource.clip = decorativeElementClick;

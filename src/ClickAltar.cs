@@ -48,7 +48,7 @@ public class ClickAltar : MonoBehaviour
         }
 
         //sound
-        AudioManager.instance.DecorativeElelmentClick();
+        AudioManager.instance.DecorativeElementClick();
 
         // The statue is still on cooldown if the last use plus secondsBetweenUses is later than
         // now. An altar that was never used holds the default DateTime.MinValue, so it starts

@@ -87,7 +87,7 @@ public class CollectibleIngredient : MonoBehaviour
         if (collectibleIngredientData.lastCollectedDateTime.AddSeconds(secondsBetweenCollectible) > TimeCheatPrevention.GetDateTimeUTC())
         {
             //sound
-            AudioManager.instance.DecorativeElelmentClick();
+            AudioManager.instance.DecorativeElementClick();
 
             GameManager.instance.AddChatLine(I2.Loc.LocalizationManager.GetTranslation("Dynamic/Be patient, nature needs time to recover its magical power."));
             FloatingTextManager.instance.ShowText(I2.Loc.LocalizationManager.GetTranslation("Dynamic/Be patient, nature needs time to recover its magical power."), 1.5f);

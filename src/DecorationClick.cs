@@ -26,7 +26,7 @@ public class DecorationClick : MonoBehaviour
             return;
         }
 
-        AudioManager.instance.DecorativeElelmentClick();
+        AudioManager.instance.DecorativeElementClick();
 
 
         I2.Loc.TermData termData = I2.Loc.LocalizationManager.GetTermData("DecorationClick/" + description);

@@ -179,7 +179,7 @@ public class GuiManager : MonoBehaviour
 
     public void SortInventoryButtonClick()
     {
-        AudioManager.instance.DecorativeElelmentClick();
+        AudioManager.instance.DecorativeElementClick();
 
         if (sortInventorySelectPopupGo.activeSelf)
         {
@@ -215,7 +215,7 @@ public class GuiManager : MonoBehaviour
     
     public void SortStorageButtonClick()
     {
-        AudioManager.instance.DecorativeElelmentClick();
+        AudioManager.instance.DecorativeElementClick();
         if (sortStorageSelectPopupGo.activeSelf)
         {
             sortStorageSelectPopupGo.SetActive(false);
@@ -342,7 +342,7 @@ public class GuiManager : MonoBehaviour
 
     public void ShowItemInfo(Item _item, Vector2 _position, ItemInfoPopupUi.ClickSource clickSource, int slotId, CharacterSheetManager.PlayerPosition playerPosition = CharacterSheetManager.PlayerPosition.LEFT)
     {
-        AudioManager.instance.DecorativeElelmentClick();
+        AudioManager.instance.DecorativeElementClick();
         
         if (itemInfoPopupInventory.activeSelf && itemInfoPopupInventory.GetComponent<ItemInfoPopupUi>().item == _item)
         {

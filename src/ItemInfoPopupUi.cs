@@ -384,7 +384,7 @@ public class ItemInfoPopupUi : MonoBehaviour, IPointerClickHandler
         {
             compareOnGearNumber = 1;
         }
-        AudioManager.instance.DecorativeElelmentClick();
+        AudioManager.instance.DecorativeElementClick();
     }
 
     public void EquipLeft()

@@ -116,7 +116,7 @@ public class PrayingAltar : MonoBehaviour
             return;
         }
 
-        AudioManager.instance.DecorativeElelmentClick();
+        AudioManager.instance.DecorativeElementClick();
         FloatingTextManager.instance.ShowText(LocalizationManager.GetTranslation("Dynamic/PrayingAltarClick"), 4f);
         GameManager.instance.AddChatLine(LocalizationManager.GetTranslation("Dynamic/PrayingAltarClick"));
     }
@@ -142,7 +142,7 @@ public class PrayingAltar : MonoBehaviour
         {
             if (prayingAltarData.lastUsedDateTime.AddSeconds(secondsBetweenUses) > TimeCheatPrevention.GetDateTimeUTC())
             {
-                AudioManager.instance.DecorativeElelmentClick();
+                AudioManager.instance.DecorativeElementClick();
                 GameManager.instance.AddChatLine(LocalizationManager.GetTranslation("Dynamic/The power of the statue is depleted."));
                 FloatingTextManager.instance.ShowText(LocalizationManager.GetTranslation("Dynamic/The power of the statue is depleted."), 1.5f);
                 return false;

@@ -132,7 +132,7 @@ public class SkullGemLock : MonoBehaviour
         // Beyond 7 units from the player the click does nothing at all, not even the sound.
         if (distance > 7f) return;
 
-        AudioManager.instance.DecorativeElelmentClick();
+        AudioManager.instance.DecorativeElementClick();
 
         if (skullGemLockData.isLeftEyeFilled && skullGemLockData.isRightEyeFilled)
         {

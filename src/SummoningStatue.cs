@@ -37,7 +37,7 @@ public class SummoningStatue : MonoBehaviour
     {
         if (summoningStatueData.isUsed)
         {
-            AudioManager.instance.DecorativeElelmentClick();
+            AudioManager.instance.DecorativeElementClick();
             GameManager.instance.AddChatLine(LocalizationManager.GetTranslation("Dynamic/The power of the statue is depleted."));
             FloatingTextManager.instance.ShowText(LocalizationManager.GetTranslation("Dynamic/The power of the statue is depleted."), 1.5f);
             return false;

@@ -99,7 +99,7 @@ public class Well : MonoBehaviour
 
         if (wellData.lastUsedAt.AddSeconds(cooldownInSeconds)  > DateTime.Now)
         {
-            AudioManager.instance.DecorativeElelmentClick();
+            AudioManager.instance.DecorativeElementClick();
             FloatingTextManager.instance.ShowText(I2.Loc.LocalizationManager.GetTranslation("Dynamic/The well's power is not restored yet."), 2.5f);
             return;
         }
