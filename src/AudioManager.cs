@@ -186,7 +186,7 @@ public class AudioManager : MonoBehaviour
         ambientMusicSource.Play();
     }
 
-    public void PlayAmbientMusicForDailyDunegon1()
+    public void PlayAmbientMusicForDailyDungeon1()
     {
         ambientMusicSource.volume = 0.7f;
         ambientMusicSource.clip = ambientMusicForDailyDungeon1;

@@ -960,7 +960,7 @@ public class GameManager : MonoBehaviour {
     void SceneLoadedForDailyDungeon (Scene scene, LoadSceneMode mode) {
         SceneManager.sceneLoaded -= SceneLoadedForDailyDungeon;
 
-        AudioManager.instance.PlayAmbientMusicForDailyDunegon1();
+        AudioManager.instance.PlayAmbientMusicForDailyDungeon1();
 
         GameObject levelStartPointGameObject = GameObject.Find("LevelStartPoint");
         playerPrefab.transform.position = new Vector3(levelStartPointGameObject.transform.position.x, playerPrefab.transform.position.y, levelStartPointGameObject.transform.position.z);
