@@ -394,7 +394,7 @@ public class AudioManager : MonoBehaviour
         playerAudioSourceByPosition.Play();
     }
 
-    public void ForgeStat()
+    public void ForgeStart()
     {
         AudioSource playerAudioSourceByPosition = GetPlayerAudioSourceByPosition("left");
         playerAudioSourceByPosition.PlayOneShot(forgeStart);

@@ -188,7 +188,7 @@ public class MagicForgeManager : MonoBehaviour
                 { "recipeName", forgeRecipe.recipeName },
 
             });
-            GameManager.instance.audioManager.ForgeStat();
+            GameManager.instance.audioManager.ForgeStart();
             useButtonGo.SetActive(false);
             foreach (ForgeInput itemInput in forgeInputs)
             {
@@ -197,7 +197,7 @@ public class MagicForgeManager : MonoBehaviour
             if (forgeRecipe.isSalvageRecipe)
             {
                 Analytics.CustomEvent("ForgeSalvage");
-                GameManager.instance.audioManager.ForgeStat();
+                GameManager.instance.audioManager.ForgeStart();
                 salvagResultItems = forgeRecipe.GetResults(forgeInputs);
                 salvageResultText.text = string.Empty;
                 foreach (Item item in salvagResultItems)
