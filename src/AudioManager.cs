@@ -305,7 +305,7 @@ public class AudioManager : MonoBehaviour
         {
             audioClip = skillHaste;
         }
-        if ((bool)audioClip)
+        if (audioClip)
         {
             AudioSource playerAudioSourceByPosition = GetPlayerAudioSourceByPosition(playerPosition);
             playerAudioSourceByPosition.clip = audioClip;
@@ -315,7 +315,7 @@ public class AudioManager : MonoBehaviour
 
     public void WallOpen(AudioClip openClip = null)
     {
-        if ((bool)openClip)
+        if (openClip)
         {
             doorOpenCloseSource.clip = openClip;
         }
@@ -328,7 +328,7 @@ public class AudioManager : MonoBehaviour
 
     public void ChestOpen(AudioClip openClip = null)
     {
-        if ((bool)openClip)
+        if (openClip)
         {
             dropSource.clip = openClip;
         }
