@@ -251,8 +251,7 @@ public class AudioManager : MonoBehaviour
     public void SkillSound(int skillId, string playerPosition)
     {
         PlayerCastingSkillEnd(playerPosition);
-        AudioClip audioClip = null;
-        audioClip = skillCommon;
+        AudioClip audioClip = skillCommon;
         if (skillId == 3)
         {
             audioClip = skillBrutalStrike;
