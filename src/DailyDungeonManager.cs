@@ -153,7 +153,7 @@ public class DailyDungeonManager
 
         // Uses the same scene name as id 1, so IsDailyDungeonScene returns true for both and a
         // scene name alone does not tell them apart.
-        DailyDungeon dd4 = new DailyDungeon
+        DailyDungeon dd3 = new DailyDungeon
         {
             id = 3,
             name = "Chaotic Point",
@@ -169,7 +169,7 @@ public class DailyDungeonManager
             isUnlockedByStory = false,
             backgroundImageColor = new Color32(214, 62, 0, 255),
         };
-        dailyDungeons.Add(dd4);
+        dailyDungeons.Add(dd3);
     }
 
     /// <summary>
