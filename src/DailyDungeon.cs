@@ -82,9 +82,7 @@ public class DailyDungeon
     public DateTime GetNextOpenDateTime()
     {
         TimeSpan dateDifference = (lastAttemptDateTime.AddMinutes(minutesBetweenEnter) - GameManager.instance.dailyDungeonManager.GetCurrentDateTime());
-        DateTime nextOpenDateTime = GameManager.instance.dailyDungeonManager.GetCurrentDateTime().AddSeconds(dateDifference.TotalSeconds);
-
-        return nextOpenDateTime;
+        return GameManager.instance.dailyDungeonManager.GetCurrentDateTime().AddSeconds(dateDifference.TotalSeconds);
     }
 
     public void StartEasy()
