@@ -102,8 +102,8 @@ public class DailyDungeonManagerUi : MonoBehaviour
 
         foreach (DailyDungeon dn in GameManager.instance.dailyDungeonManager.dailyDungeons)
         {
-            GameObject instance = Instantiate(dailyDungeonElementPrefab, containerTransform);
-            DailyDungeonTabElementUi uiElement = instance.GetComponent<DailyDungeonTabElementUi>();
+            GameObject elementGo = Instantiate(dailyDungeonElementPrefab, containerTransform);
+            DailyDungeonTabElementUi uiElement = elementGo.GetComponent<DailyDungeonTabElementUi>();
             uiElement.Init(dn);
         }
     }
