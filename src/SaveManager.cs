@@ -515,8 +515,7 @@ public static class SaveManager
 		if (File.Exists(Application.persistentDataPath + "/saveProfile.data"))
 		{
 			string fullFile = Path.Combine(Application.persistentDataPath, "saveProfile.data");
-			SaveFileProfiles savePorfiles = JsonConvert.DeserializeObject<SaveFileProfiles>(File.ReadAllText(fullFile));
-			return savePorfiles;
+			return JsonConvert.DeserializeObject<SaveFileProfiles>(File.ReadAllText(fullFile));
 		}
 
 		return new SaveFileProfiles();
