@@ -526,9 +526,9 @@ public static class SaveManager
 	/// </summary>
 	public static void UpdateSelectedProfileData()
 	{
-		SaveFileProfiles savePorfiles = GetSaveProfiles();
-		savePorfiles.UpdateSelectedProfileData();
-		SetSaveProfiles(savePorfiles);
+		SaveFileProfiles saveProfiles = GetSaveProfiles();
+		saveProfiles.UpdateSelectedProfileData();
+		SetSaveProfiles(saveProfiles);
 	}
 
 	public static void SetSaveProfiles(SaveFileProfiles _saveFileProfiles)
@@ -539,9 +539,9 @@ public static class SaveManager
 
 	public static string GetFullSavePath()
 	{
-		SaveFileProfiles savePorfiles = GetSaveProfiles();
+		SaveFileProfiles saveProfiles = GetSaveProfiles();
 
-		string profilePath = GetProfilePath(savePorfiles.selectedProfileNumber);
+		string profilePath = GetProfilePath(saveProfiles.selectedProfileNumber);
 
 		return Application.persistentDataPath + profilePath;
 	}
