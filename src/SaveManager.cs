@@ -408,7 +408,7 @@ public static class SaveManager
 
 		loadedSave = save;
 
-		SceneManager.sceneLoaded += SceneLoaded; ;
+		SceneManager.sceneLoaded += SceneLoaded;
 		if (forceCurrentLevel)
 		{
 			SceneManager.LoadScene(SceneManager.GetActiveScene().name);
