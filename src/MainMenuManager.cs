@@ -608,7 +608,7 @@ public class MainMenuManager : MonoBehaviour
         {
             aspectRatioMessageGo.SetActive(false);
         }
-        versionText.text = Application.version.ToString();
+        versionText.text = Application.version;
 
         UpdateSelectedProfileText();
 
