@@ -69,54 +69,54 @@ public static class GameHost
         }
     }
 
-    static void Execute(string command, string[] a)
+    static void Execute(string command, string[] args)
     {
         switch (command)
         {
             case "scene":
-                UnityEngine.SceneManagement.SceneManager.LoadScene(a[0]);
+                UnityEngine.SceneManagement.SceneManager.LoadScene(args[0]);
                 EngineLoop.RunFrames(2);
                 break;
-            case "wait": EngineLoop.RunSeconds(Float(a[0])); break;
-            case "frames": EngineLoop.RunFrames(int.Parse(a[0])); break;
-            case "click": Click(Find(a[0])); break;
-            case "drag": Drag(Find(a[0]), Find(a[a.Length - 1]), a.Skip(1).Take(a.Length - 2).Select(Find).ToArray()); break;
+            case "wait": EngineLoop.RunSeconds(Float(args[0])); break;
+            case "frames": EngineLoop.RunFrames(int.Parse(args[0])); break;
+            case "click": Click(Find(args[0])); break;
+            case "drag": Drag(Find(args[0]), Find(args[args.Length - 1]), args.Skip(1).Take(args.Length - 2).Select(Find).ToArray()); break;
             case "key":
-                KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), a[0], true);
+                KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), args[0], true);
                 Input.SetKey(key, true);
-                if (a.Length > 1) EngineLoop.RunSeconds(Float(a[1])); else EngineLoop.Step();
+                if (args.Length > 1) EngineLoop.RunSeconds(Float(args[1])); else EngineLoop.Step();
                 Input.SetKey(key, false);
                 EngineLoop.Step();
                 break;
             case "swipe":
-                Vector2 delta = a[0] == "left" ? new Vector2(-200, 0) : a[0] == "right" ? new Vector2(200, 0)
-                    : a[0] == "up" ? new Vector2(0, 200) : new Vector2(0, -200);
+                Vector2 delta = args[0] == "left" ? new Vector2(-200, 0) : args[0] == "right" ? new Vector2(200, 0)
+                    : args[0] == "up" ? new Vector2(0, 200) : new Vector2(0, -200);
                 LeanTouch.RaiseSwipe(delta);
                 EngineLoop.Step();
                 break;
             case "type":
-                GameObject field = Find(a[0]);
-                string text = string.Join(" ", a.Skip(1));
+                GameObject field = Find(args[0]);
+                string text = string.Join(" ", args.Skip(1));
                 if (field.GetComponent<InputField>() != null) field.GetComponent<InputField>().text = text;
                 else field.GetComponent<TMP_InputField>().text = text;
                 break;
-            case "select": Find(a[0]).GetComponent<Dropdown>().value = int.Parse(a[1]); EngineLoop.Step(); break;
-            case "call": Call(Component(Find(a[0]), a[1]), a[2], a.Skip(3).ToArray()); EngineLoop.Step(); break;
-            case "new": New(a); break;
-            case "set": Set(Component(Find(a[0]), a[1]), a[2], a[3]); break;
-            case "get": Console.WriteLine(Show(Get(Component(Find(a[0]), a[1]), a[2]))); break;
-            case "text": Console.WriteLine(TextOf(Find(a[0]))); break;
+            case "select": Find(args[0]).GetComponent<Dropdown>().value = int.Parse(args[1]); EngineLoop.Step(); break;
+            case "call": Call(Component(Find(args[0]), args[1]), args[2], args.Skip(3).ToArray()); EngineLoop.Step(); break;
+            case "new": New(args); break;
+            case "set": Set(Component(Find(args[0]), args[1]), args[2], args[3]); break;
+            case "get": Console.WriteLine(Show(Get(Component(Find(args[0]), args[1]), args[2]))); break;
+            case "text": Console.WriteLine(TextOf(Find(args[0]))); break;
             case "show":
                 foreach (GameObject go in ActiveObjects())
                 {
                     string t = TextOf(go);
-                    if (!string.IsNullOrEmpty(t) && (a.Length == 0 || Path(go).Contains(a[0]) || t.Contains(a[0])))
+                    if (!string.IsNullOrEmpty(t) && (args.Length == 0 || Path(go).Contains(args[0]) || t.Contains(args[0])))
                         Console.WriteLine(Path(go) + ": " + t);
                 }
                 break;
             case "onload":
-                if (!sceneContent.ContainsKey(a[0])) sceneContent[a[0]] = new List<string[]>();
-                sceneContent[a[0]].Add(a.Skip(1).ToArray());
+                if (!sceneContent.ContainsKey(args[0])) sceneContent[args[0]] = new List<string[]>();
+                sceneContent[args[0]].Add(args.Skip(1).ToArray());
                 break;
             case "quit": EngineLoop.QuitRequested = true; break;
             default: Console.WriteLine("[Host] unknown command " + command); break;
@@ -204,22 +204,22 @@ public static class GameHost
         }
     }
 
-    static void New(string[] a)
+    static void New(string[] args)
     {
         EngineLoop.BeginPlacing();
         Transform parent = null;
         string tag = null;
         int layer = -1;
         List<float> position = new List<float>();
-        foreach (string w in a.Skip(2))
+        foreach (string w in args.Skip(2))
         {
             if (w.StartsWith("parent=")) parent = Find(w.Substring(7)).transform;
             else if (w.StartsWith("tag=")) tag = w.Substring(4);
             else if (w.StartsWith("layer=")) layer = int.Parse(w.Substring(6));
             else position.Add(Float(w));
         }
-        Type[] types = a[1].Split(',').Select(TypeNamed).ToArray();
-        GameObject go = EngineLoop.CreateSceneObject(a[0], parent, types);
+        Type[] types = args[1].Split(',').Select(TypeNamed).ToArray();
+        GameObject go = EngineLoop.CreateSceneObject(args[0], parent, types);
         if (position.Count == 3) go.transform.position = new Vector3(position[0], position[1], position[2]);
         if (tag != null) go.tag = tag;
         if (layer >= 0) go.layer = layer;
