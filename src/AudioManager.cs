@@ -186,7 +186,7 @@ public class AudioManager : MonoBehaviour
         ambientMusicSource.Play();
     }
 
-    public void PlayAmbientMusicForDailyDunegon1()
+    public void PlayAmbientMusicForDailyDungeon1()
     {
         ambientMusicSource.volume = 0.7f;
         ambientMusicSource.clip = ambientMusicForDailyDungeon1;
@@ -217,7 +217,7 @@ public class AudioManager : MonoBehaviour
         uiSource.Play();
     }
 
-    public void DecorativeElelmentClick()
+    public void DecorativeElementClick()
     {
         uiSource.volume = 1f;
         uiSource.clip = decorativeElementClick;
@@ -251,8 +251,7 @@ public class AudioManager : MonoBehaviour
     public void SkillSound(int skillId, string playerPosition)
     {
         PlayerCastingSkillEnd(playerPosition);
-        AudioClip audioClip = null;
-        audioClip = skillCommon;
+        AudioClip audioClip = skillCommon;
         if (skillId == 3)
         {
             audioClip = skillBrutalStrike;
@@ -305,7 +304,7 @@ public class AudioManager : MonoBehaviour
         {
             audioClip = skillHaste;
         }
-        if ((bool)audioClip)
+        if (audioClip)
         {
             AudioSource playerAudioSourceByPosition = GetPlayerAudioSourceByPosition(playerPosition);
             playerAudioSourceByPosition.clip = audioClip;
@@ -315,7 +314,7 @@ public class AudioManager : MonoBehaviour
 
     public void WallOpen(AudioClip openClip = null)
     {
-        if ((bool)openClip)
+        if (openClip)
         {
             doorOpenCloseSource.clip = openClip;
         }
@@ -328,7 +327,7 @@ public class AudioManager : MonoBehaviour
 
     public void ChestOpen(AudioClip openClip = null)
     {
-        if ((bool)openClip)
+        if (openClip)
         {
             dropSource.clip = openClip;
         }
@@ -394,7 +393,7 @@ public class AudioManager : MonoBehaviour
         playerAudioSourceByPosition.Play();
     }
 
-    public void ForgeStat()
+    public void ForgeStart()
     {
         AudioSource playerAudioSourceByPosition = GetPlayerAudioSourceByPosition("left");
         playerAudioSourceByPosition.PlayOneShot(forgeStart);

@@ -102,8 +102,8 @@ public class GameManager : MonoBehaviour {
 
     public BaseEnemy enemyForInfoPanel;
 
-    Tweener levelTilteTween;
-    Tweener levelTilteTween2;
+    Tweener levelTitleTween;
+    Tweener levelTitleTween2;
     Tweener overlayInfoTextTween;
     Tweener overlayInfoTextTween2;
 
@@ -749,13 +749,11 @@ public class GameManager : MonoBehaviour {
 
         GameObject levelStartPointGameObject = GameObject.Find("LevelTeleportPoint");
 
-        GridMovement gridMovementTeleport = GameObject.Find("PlayerPrefab").GetComponent<GridMovement>();
-        gridMovementTeleport.FinishMovingImmediately();
+        GridMovement gridMovement = GameObject.Find("PlayerPrefab").GetComponent<GridMovement>();
+        gridMovement.FinishMovingImmediately();
 
         playerPrefab.transform.position = new Vector3(levelStartPointGameObject.transform.position.x, playerPrefab.transform.position.y, levelStartPointGameObject.transform.position.z);
         playerPrefab.transform.rotation = levelStartPointGameObject.transform.rotation;
-
-        GridMovement gridMovement = gridMovementTeleport;
 
         //fix for facing
         if (Math.Round(levelStartPointGameObject.transform.eulerAngles.y) == 0) {
@@ -819,28 +817,28 @@ public class GameManager : MonoBehaviour {
         int numberOfLevels = levels.Count;
         for (int i = 0; i < numberOfLevels; i++) {
             UnityEngine.Object resource = Resources.Load("TeleportPanelElement");
-            GameObject skillPanelElement = Instantiate(resource, Vector3.zero, Quaternion.identity) as GameObject;
-            skillPanelElement.transform.SetParent(teleportPanelContent.transform);
-            skillPanelElement.transform.localScale = new Vector2(1, 1);
+            GameObject teleportPanelElement = Instantiate(resource, Vector3.zero, Quaternion.identity) as GameObject;
+            teleportPanelElement.transform.SetParent(teleportPanelContent.transform);
+            teleportPanelElement.transform.localScale = new Vector2(1, 1);
 
             if (levels[i].isTeleportUnlocked() || IsGodModeActive()) {
-                skillPanelElement.transform.GetComponent<Button>().interactable = true;
-                skillPanelElement.GetComponent<TeleportElementUIButton>().levelId = levels[i].id;
+                teleportPanelElement.transform.GetComponent<Button>().interactable = true;
+                teleportPanelElement.GetComponent<TeleportElementUIButton>().levelId = levels[i].id;
 
                 if (levels[i].id == SceneManager.GetActiveScene().name) {
-                    skillPanelElement.transform.Find("Text").GetComponent<Text>().text = LocalizationManager.GetTranslation("Level/" + levels[i].id) + " (" + LocalizationManager.GetTranslation("Dynamic/current location") + ")";
-                    skillPanelElement.transform.GetComponent<Button>().interactable = false;
-                    skillPanelElement.transform.Find("Text").GetComponent<Text>().color = new Color32(150, 150, 150, 255);
+                    teleportPanelElement.transform.Find("Text").GetComponent<Text>().text = LocalizationManager.GetTranslation("Level/" + levels[i].id) + " (" + LocalizationManager.GetTranslation("Dynamic/current location") + ")";
+                    teleportPanelElement.transform.GetComponent<Button>().interactable = false;
+                    teleportPanelElement.transform.Find("Text").GetComponent<Text>().color = new Color32(150, 150, 150, 255);
                 }
                 else {
-                    skillPanelElement.transform.Find("Text").GetComponent<Text>().text = LocalizationManager.GetTranslation("Level/" + levels[i].id);
-                    skillPanelElement.transform.Find("Text").GetComponent<Text>().color = new Color32(255, 255, 255, 255);
+                    teleportPanelElement.transform.Find("Text").GetComponent<Text>().text = LocalizationManager.GetTranslation("Level/" + levels[i].id);
+                    teleportPanelElement.transform.Find("Text").GetComponent<Text>().color = new Color32(255, 255, 255, 255);
                 }
             }
             else {
-                skillPanelElement.transform.GetComponent<Button>().interactable = false;
-                skillPanelElement.transform.Find("Text").GetComponent<Text>().text = LocalizationManager.GetTranslation("Dynamic/LOCKED");
-                skillPanelElement.transform.Find("Text").GetComponent<Text>().color = new Color32(150, 150, 150, 255);
+                teleportPanelElement.transform.GetComponent<Button>().interactable = false;
+                teleportPanelElement.transform.Find("Text").GetComponent<Text>().text = LocalizationManager.GetTranslation("Dynamic/LOCKED");
+                teleportPanelElement.transform.Find("Text").GetComponent<Text>().color = new Color32(150, 150, 150, 255);
             }
         }
     }
@@ -962,7 +960,7 @@ public class GameManager : MonoBehaviour {
     void SceneLoadedForDailyDungeon (Scene scene, LoadSceneMode mode) {
         SceneManager.sceneLoaded -= SceneLoadedForDailyDungeon;
 
-        AudioManager.instance.PlayAmbientMusicForDailyDunegon1();
+        AudioManager.instance.PlayAmbientMusicForDailyDungeon1();
 
         GameObject levelStartPointGameObject = GameObject.Find("LevelStartPoint");
         playerPrefab.transform.position = new Vector3(levelStartPointGameObject.transform.position.x, playerPrefab.transform.position.y, levelStartPointGameObject.transform.position.z);
@@ -1151,14 +1149,14 @@ public class GameManager : MonoBehaviour {
             }
         }
 
-        Dictionary<string, PrayingAltar.PrayingAltarData> praysingAltars = saveFile.levelData[SceneManager.GetActiveScene().name].prayingAltars;
+        Dictionary<string, PrayingAltar.PrayingAltarData> prayingAltars = saveFile.levelData[SceneManager.GetActiveScene().name].prayingAltars;
 
-        if (praysingAltars != null) {
-            PrayingAltar[] praysingAltarArray = FindObjectsOfType(typeof(PrayingAltar)) as PrayingAltar[];
+        if (prayingAltars != null) {
+            PrayingAltar[] prayingAltarArray = FindObjectsOfType(typeof(PrayingAltar)) as PrayingAltar[];
 
-            foreach (PrayingAltar praysingAltar in praysingAltarArray) {
-                if (praysingAltars.ContainsKey(praysingAltar.gameObject.name)) {
-                    praysingAltar.UpdateStateAfterLoad(praysingAltars[praysingAltar.gameObject.name]);
+            foreach (PrayingAltar prayingAltar in prayingAltarArray) {
+                if (prayingAltars.ContainsKey(prayingAltar.gameObject.name)) {
+                    prayingAltar.UpdateStateAfterLoad(prayingAltars[prayingAltar.gameObject.name]);
                 }
             }
         }
@@ -1236,13 +1234,13 @@ public class GameManager : MonoBehaviour {
 
         Dictionary<string, SecretDoor.SecretDoorData> secretDoors = saveFile.levelData[SceneManager.GetActiveScene().name].secretDoors;
 
-        foreach (KeyValuePair<string, SecretDoor.SecretDoorData> skillStand in secretDoors) {
-            GameObject secretDoorGameObject = GameObject.Find(skillStand.Key);
+        foreach (KeyValuePair<string, SecretDoor.SecretDoorData> secretDoor in secretDoors) {
+            GameObject secretDoorGameObject = GameObject.Find(secretDoor.Key);
 
             if (secretDoorGameObject) {
                 SecretDoor secretDoorScript = secretDoorGameObject.GetComponent<SecretDoor>();
                 if (secretDoorScript) {
-                    if (skillStand.Value.isOpened) {
+                    if (secretDoor.Value.isOpened) {
                         secretDoorScript.SetToOpenedState();
                     }
                 }
@@ -1258,10 +1256,10 @@ public class GameManager : MonoBehaviour {
                 GameObject doorGameObject = GameObject.Find(door.Key);
 
                 if (doorGameObject) {
-                    Door doorScrip = doorGameObject.GetComponent<Door>();
-                    if (doorScrip) {
+                    Door doorScript = doorGameObject.GetComponent<Door>();
+                    if (doorScript) {
                         if (door.Value.isOpened) {
-                            doorScrip.SetToOpenedState();
+                            doorScript.SetToOpenedState();
                         }
                     }
                 }
@@ -1273,13 +1271,13 @@ public class GameManager : MonoBehaviour {
                 GameObject doorLeverGameObject = GameObject.Find(doorLever.Key);
 
                 if (doorLeverGameObject) {
-                    DoorLever doorLeverScrip = doorLeverGameObject.GetComponent<DoorLever>();
-                    if (doorLeverScrip) {
+                    DoorLever doorLeverScript = doorLeverGameObject.GetComponent<DoorLever>();
+                    if (doorLeverScript) {
                         if (doorLever.Value.position == 0) {
-                            doorLeverScrip.SetToUp();
+                            doorLeverScript.SetToUp();
                         }
                         else {
-                            doorLeverScrip.SetToDown();
+                            doorLeverScript.SetToDown();
                         }
                     }
                 }
@@ -1296,13 +1294,13 @@ public class GameManager : MonoBehaviour {
                 GameObject trapLeverGameObject = GameObject.Find(trapLever.Key);
 
                 if (trapLeverGameObject) {
-                    TrapLever trapLeverScrip = trapLeverGameObject.GetComponent<TrapLever>();
-                    if (trapLeverScrip) {
+                    TrapLever trapLeverScript = trapLeverGameObject.GetComponent<TrapLever>();
+                    if (trapLeverScript) {
                         if (trapLever.Value.isActive) {
-                            trapLeverScrip.SetToActive();
+                            trapLeverScript.SetToActive();
                         }
                         else {
-                            trapLeverScrip.SetToInactive();
+                            trapLeverScript.SetToInactive();
                         }
                     }
                 }
@@ -1898,7 +1896,7 @@ public class GameManager : MonoBehaviour {
 
     public void UpdateEnemyInfoPanel (BaseEnemy enemy) {
         if (enemyForInfoPanel == enemy) {
-            enemyInfoPanelHpBar.fillAmount = (float) enemyForInfoPanel.healthPoints / (float) enemyForInfoPanel.maxHealthPoints;
+            enemyInfoPanelHpBar.fillAmount = enemyForInfoPanel.healthPoints / enemyForInfoPanel.maxHealthPoints;
         }
     }
 
@@ -1988,7 +1986,7 @@ public class GameManager : MonoBehaviour {
         }
     }
 
-    private int IsSkillAlreadyPresentAtPlayerBar (int skillId, string playerPosition) {
+    private int GetSkillSlotAtPlayerBar (int skillId, string playerPosition) {
         int slotPosition = -1;
 
         if (playerPosition == "left") {
@@ -2017,7 +2015,7 @@ public class GameManager : MonoBehaviour {
 
         if (playerPosition == "left") {
             slotSuffix = "Left";
-            int oldSlotPosition = IsSkillAlreadyPresentAtPlayerBar(skillId, playerPosition);
+            int oldSlotPosition = GetSkillSlotAtPlayerBar(skillId, playerPosition);
 
             if (oldSlotPosition != -1 && GameObject.Find("AttackButtonSlot" + oldSlotPosition + slotSuffix).GetComponent<AttackButton>().isOnCooldown()) {
                 ShowOverlayInfoWithBg(LocalizationManager.GetTranslation("Dynamic/You can't change ability while it's on cooldown."));
@@ -2043,7 +2041,7 @@ public class GameManager : MonoBehaviour {
         }
         else {
             slotSuffix = "Right";
-            int oldSlotPosition = IsSkillAlreadyPresentAtPlayerBar(skillId, playerPosition);
+            int oldSlotPosition = GetSkillSlotAtPlayerBar(skillId, playerPosition);
 
             if (oldSlotPosition != -1 && GameObject.Find("AttackButtonSlot" + oldSlotPosition + slotSuffix).GetComponent<AttackButton>().isOnCooldown()) {
                 ShowOverlayInfoWithBg(LocalizationManager.GetTranslation("Dynamic/You can't change ability while it's on cooldown."));
@@ -2186,7 +2184,7 @@ public class GameManager : MonoBehaviour {
 		
     // Use this for initialization
     void Start () {
-        SetDragTreshold();
+        SetDragThreshold();
 
         AddChatLine(LocalizationManager.GetTranslation("Dynamic/Welcome to Moonshades") + " " + Application.version);
         inventoryPanel.SetActive(false);
@@ -2208,11 +2206,11 @@ public class GameManager : MonoBehaviour {
         HandleBuffs();
     }
 
-    private void SetDragTreshold () {
+    private void SetDragThreshold () {
         //https://gamedev.stackexchange.com/questions/161871/difference-between-1-inch-on-iphone-and-ipad
-        int dragTreshold = 6;
+        int dragThreshold = 6;
 
-        EventSystem.current.pixelDragThreshold = Mathf.Max(dragTreshold, (int) (dragTreshold * Screen.dpi / 160f));
+        EventSystem.current.pixelDragThreshold = Mathf.Max(dragThreshold, (int) (dragThreshold * Screen.dpi / 160f));
     }
 
 
@@ -2274,15 +2272,15 @@ public class GameManager : MonoBehaviour {
         foreach (GameObject buffGameObject in activeBuffs.ToList()) {
             bool isBuffStillPresentInSkillSlots = false;
 
-            int isSkillAlreadyPreasent = IsSkillAlreadyPresentAtPlayerBar(buffGameObject.GetComponent<ActiveBuff>().skill.id, "left");
+            int skillSlotPosition = GetSkillSlotAtPlayerBar(buffGameObject.GetComponent<ActiveBuff>().skill.id, "left");
 
-            if (isSkillAlreadyPreasent != -1) {
+            if (skillSlotPosition != -1) {
                 isBuffStillPresentInSkillSlots = true;
             }
 
-            isSkillAlreadyPreasent = IsSkillAlreadyPresentAtPlayerBar(buffGameObject.GetComponent<ActiveBuff>().skill.id, "right");
+            skillSlotPosition = GetSkillSlotAtPlayerBar(buffGameObject.GetComponent<ActiveBuff>().skill.id, "right");
 
-            if (isSkillAlreadyPreasent != -1) {
+            if (skillSlotPosition != -1) {
                 isBuffStillPresentInSkillSlots = true;
             }
 
@@ -2470,28 +2468,28 @@ public class GameManager : MonoBehaviour {
             return;
         }
 
-        int realyEnemyNumber = 0;
+        int damagedEnemyCount = 0;
 
-        foreach (GameObject obj in gameObjects) {
-            if (Vector3.Distance(spellPosition, obj.transform.position) < 4.5f && !obj.GetComponent<BaseEnemy>().isDead) {
-                obj.GetComponent<BaseEnemy>().Hurt(damage, skill, true, false, true);
-                realyEnemyNumber++;
+        foreach (GameObject enemyGo in gameObjects) {
+            if (Vector3.Distance(spellPosition, enemyGo.transform.position) < 4.5f && !enemyGo.GetComponent<BaseEnemy>().isDead) {
+                enemyGo.GetComponent<BaseEnemy>().Hurt(damage, skill, true, false, true);
+                damagedEnemyCount++;
             }
 
-            if (realyEnemyNumber >= maxEnemyCountToDamage) {
+            if (damagedEnemyCount >= maxEnemyCountToDamage) {
                 break;
             }
         }
     }
 
     public void DealDamageToAllEnemiesInRange (float damage, Skill skill, int maxEnemyCountToDamage = 3) {
-        int realyEnemyNumber = 0;
+        int damagedEnemyCount = 0;
 
         foreach (BaseEnemy enemy in enemiesInAttackRange.ToList()) {
             enemy.Hurt(damage, skill, true, false, true);
-            realyEnemyNumber++;
+            damagedEnemyCount++;
 
-            if (realyEnemyNumber >= maxEnemyCountToDamage) {
+            if (damagedEnemyCount >= maxEnemyCountToDamage) {
                 break;
             }
         }
@@ -2549,12 +2547,12 @@ public class GameManager : MonoBehaviour {
 
         GameObject[] gameObjects = GameObject.FindGameObjectsWithTag("enemy");
 
-        foreach (GameObject obj in gameObjects) {
+        foreach (GameObject enemyGo in gameObjects) {
 
-            float dist = Vector3.Distance(playerPrefab.transform.position, obj.transform.position);
+            float dist = Vector3.Distance(playerPrefab.transform.position, enemyGo.transform.position);
 
             if (dist < minDist) {
-                Vector3 playerToWaypoint = (obj.transform.position + new Vector3(0, 1f, 0) - playerPrefab.transform.position);
+                Vector3 playerToWaypoint = (enemyGo.transform.position + new Vector3(0, 1f, 0) - playerPrefab.transform.position);
                 float angle = Vector3.Angle(playerToWaypoint, playerPrefab.transform.forward);
 
                 if (angle > 65f) {
@@ -2565,7 +2563,7 @@ public class GameManager : MonoBehaviour {
                 if (Physics.Raycast(playerPrefab.transform.position, playerToWaypoint, out hit, 30f, mask)) {
                     if (hit.collider.tag == "enemy") {
                         minDist = dist;
-                        closestEnemy = obj;
+                        closestEnemy = enemyGo;
                     }
                 }
             }
@@ -2668,16 +2666,16 @@ public class GameManager : MonoBehaviour {
     }
 
     public void ShowLevelTitle () {
-        levelTilteTween.Complete(true);
-        levelTilteTween2.Complete(true);
+        levelTitleTween.Complete(true);
+        levelTitleTween2.Complete(true);
 
         Level currentLevel = levelManager.GetLevelById(SceneManager.GetActiveScene().name);
         levelTitle.GetComponent<Text>().text = LocalizationManager.GetTranslation("Level/" + currentLevel.id);
 
         levelTitle.GetComponent<CanvasGroup>().alpha = 0;
         levelTitle.SetActive(true);
-        levelTilteTween = levelTitle.GetComponent<CanvasGroup>().DOFade(1f, 1f).SetDelay(1f).OnComplete(() => {
-            levelTilteTween2 = levelTitle.GetComponent<CanvasGroup>().DOFade(0f, 0.5f).SetDelay(1.5f).OnComplete(() => {
+        levelTitleTween = levelTitle.GetComponent<CanvasGroup>().DOFade(1f, 1f).SetDelay(1f).OnComplete(() => {
+            levelTitleTween2 = levelTitle.GetComponent<CanvasGroup>().DOFade(0f, 0.5f).SetDelay(1.5f).OnComplete(() => {
                 levelTitle.SetActive(false);
             });
         });
@@ -2689,18 +2687,18 @@ public class GameManager : MonoBehaviour {
         }
 
         if (!leftPlayerManager.IsDead()) {
-            int gaigedXp = UnityEngine.Random.Range(xpAmount, (int) (xpAmount * 1.2f));
-            gaigedXp += (int) (gaigedXp * (leftPlayerManager.GetExperienceFromGemstones() / 100f));
+            int gainedXp = UnityEngine.Random.Range(xpAmount, (int) (xpAmount * 1.2f));
+            gainedXp += (int) (gainedXp * (leftPlayerManager.GetExperienceFromGemstones() / 100f));
 
-            AddChatLine(string.Format(LocalizationManager.GetTranslation("Dynamic/X got y experience points."), leftPlayerManager.stat.name, gaigedXp));
-            leftPlayerManager.AddXp(gaigedXp);
+            AddChatLine(string.Format(LocalizationManager.GetTranslation("Dynamic/X got y experience points."), leftPlayerManager.stat.name, gainedXp));
+            leftPlayerManager.AddXp(gainedXp);
         }
 
         if (!rightPlayerManager.IsDead()) {
-            int gaigedXp = UnityEngine.Random.Range(xpAmount, (int) (xpAmount * 1.2f));
-            gaigedXp += (int) (gaigedXp * (rightPlayerManager.GetExperienceFromGemstones() / 100f));
-            AddChatLine(string.Format(LocalizationManager.GetTranslation("Dynamic/X got y experience points."), rightPlayerManager.stat.name, gaigedXp));
-            rightPlayerManager.AddXp(gaigedXp);
+            int gainedXp = UnityEngine.Random.Range(xpAmount, (int) (xpAmount * 1.2f));
+            gainedXp += (int) (gainedXp * (rightPlayerManager.GetExperienceFromGemstones() / 100f));
+            AddChatLine(string.Format(LocalizationManager.GetTranslation("Dynamic/X got y experience points."), rightPlayerManager.stat.name, gainedXp));
+            rightPlayerManager.AddXp(gainedXp);
         }
     }
 
@@ -2831,9 +2829,9 @@ public class GameManager : MonoBehaviour {
         }
 
         foreach (string mapName in foundMaps) {
-            GameObject mapElementPrefab = Instantiate(mapsTabElementPrefabGo, mapsTabContainerTransform);
-            mapElementPrefab.GetComponent<MapsTabButtonUi>().level = mapName;
-            mapElementPrefab.GetComponent<MapsTabButtonUi>().SetText(LocalizationManager.GetTranslation("Level/" + levelManager.GetLevelById(mapName).id));
+            GameObject mapElement = Instantiate(mapsTabElementPrefabGo, mapsTabContainerTransform);
+            mapElement.GetComponent<MapsTabButtonUi>().level = mapName;
+            mapElement.GetComponent<MapsTabButtonUi>().SetText(LocalizationManager.GetTranslation("Level/" + levelManager.GetLevelById(mapName).id));
         }
 
         DailyDungeonManagerUi.instance.UpdateElements();

@@ -408,7 +408,7 @@ public static class SaveManager
 
 		loadedSave = save;
 
-		SceneManager.sceneLoaded += SceneLoaded; ;
+		SceneManager.sceneLoaded += SceneLoaded;
 		if (forceCurrentLevel)
 		{
 			SceneManager.LoadScene(SceneManager.GetActiveScene().name);
@@ -515,8 +515,7 @@ public static class SaveManager
 		if (File.Exists(Application.persistentDataPath + "/saveProfile.data"))
 		{
 			string fullFile = Path.Combine(Application.persistentDataPath, "saveProfile.data");
-			SaveFileProfiles savePorfiles = JsonConvert.DeserializeObject<SaveFileProfiles>(File.ReadAllText(fullFile));
-			return savePorfiles;
+			return JsonConvert.DeserializeObject<SaveFileProfiles>(File.ReadAllText(fullFile));
 		}
 
 		return new SaveFileProfiles();
@@ -527,9 +526,9 @@ public static class SaveManager
 	/// </summary>
 	public static void UpdateSelectedProfileData()
 	{
-		SaveFileProfiles savePorfiles = GetSaveProfiles();
-		savePorfiles.UpdateSelectedProfileData();
-		SetSaveProfiles(savePorfiles);
+		SaveFileProfiles saveProfiles = GetSaveProfiles();
+		saveProfiles.UpdateSelectedProfileData();
+		SetSaveProfiles(saveProfiles);
 	}
 
 	public static void SetSaveProfiles(SaveFileProfiles _saveFileProfiles)
@@ -540,9 +539,9 @@ public static class SaveManager
 
 	public static string GetFullSavePath()
 	{
-		SaveFileProfiles savePorfiles = GetSaveProfiles();
+		SaveFileProfiles saveProfiles = GetSaveProfiles();
 
-		string profilePath = GetProfilePath(savePorfiles.selectedProfileNumber);
+		string profilePath = GetProfilePath(saveProfiles.selectedProfileNumber);
 
 		return Application.persistentDataPath + profilePath;
 	}
